@@ -1,0 +1,27 @@
+using System.Threading.Tasks;
+using Avalonia.Controls;
+using SolvoMex.Modules;
+using SolvoMex.Modules.DmmAigis;
+using SolvoMex.StableLib;
+using SolvoMex.StableLib.Control;
+using SolvoMex.StableLib.Helper;
+
+internal sealed class DialogHelper
+{
+    /// <summary>
+    /// Swapping is unlocked only when the user picks Yes; No is the default button, so closing the
+    /// box leaves it locked.
+    /// </summary>
+    public static async void UnlockLocalStaticGameFilesCacheLocalSaveSettings()
+    {
+        if (await MessageBoxManager.Show(null, Lang.Get("zh_CN|是否解封本地静态资源缓存区文件交换功能？|en_US|You|ja_JP|You|ko_KR|You"), Lang.Get("zh_CN|温馨提示|en_US|You|ja_JP|You|ko_KR|You"), MessageBoxButton.YesNo, MessageBoxImage.Information, MessageBoxResult.No) == MessageBoxResult.Yes)
+        {
+            await Program.UnlockStaticGameFilesCacheSwap();
+        }
+    }
+
+    public static async Task AwaitDefaultTask()
+    {
+        await Program.RunDefaultTask();
+    }
+}

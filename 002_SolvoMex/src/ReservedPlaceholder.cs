@@ -1,0 +1,6 @@
+/// <summary>
+/// Empty type with no members or behavior of its own.
+/// </summary>
+internal sealed class ReservedPlaceholder
+{
+}

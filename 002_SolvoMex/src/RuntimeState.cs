@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using System.Threading;
+using System.Text.Json;
+using System.Collections.Concurrent;
+using System.Security.Authentication;
+using System.Security.Cryptography;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Encodings;
+using Org.BouncyCastle.Crypto.Engines;
+using SolvoMex.Global;
+using SolvoMex.Lib;
+
+/// <summary>
+/// Process-wide shared state; most mutable fields have a dedicated lock so unrelated state does not
+/// contend.
+/// </summary>
+internal sealed class RuntimeState
+{
+    public static bool IsReady = false;
+
+    public static SynchronizationContext UiContext = null;
+
+    private static bool startupDone = false;
+
+    private static readonly System.Threading.Lock startupLock = new System.Threading.Lock();
+
+    private static bool checkDone = false;
+
+    private static readonly System.Threading.Lock checkLock = new System.Threading.Lock();
+
+    private static DateTime lastCheckTime = default(DateTime);
+
+    private static readonly System.Threading.Lock lastCheckLock = new System.Threading.Lock();
+
+    private static readonly LogWriter errorLog = new LogWriter(Path.Combine(Predefine.ddv, StringDecoder.ckv(-2123405514)));
+
+    private static readonly System.Threading.Lock errorLogLock = new System.Threading.Lock();
+
+    private static readonly LogWriter networkLog = new LogWriter(Path.Combine(Predefine.ddv, StringDecoder.ckv(-2123405530)));
+
+    private static readonly System.Threading.Lock networkLogLock = new System.Threading.Lock();
+
+    public static readonly LogWriter MainLog = new LogWriter(Path.Combine(Predefine.ddv, StringDecoder.ckv(-2123405476)));
+
+    private static DateTime lastLogTime = default(DateTime);
+
+    private static readonly System.Threading.Lock lastLogLock = new System.Threading.Lock();
+
+    private static string currentToken = string.Empty;
+
+    private static readonly System.Threading.Lock currentTokenLock = new System.Threading.Lock();
+
+    private static string currentServer = string.Empty;
+
+    private static readonly System.Threading.Lock currentServerLock = new System.Threading.Lock();
+
+    private static bool connected = false;
+
+    private static readonly System.Threading.Lock connectedLock = new System.Threading.Lock();
+
+    private static DateTime lastConnectTime = default(DateTime);
+
+    private static readonly System.Threading.Lock lastConnectLock = new System.Threading.Lock();
+
+    /// <summary>
+    /// One shared PKCS#1 RSA encoder; it is stateful, so use goes through rsaLock.
+    /// </summary>
+    private static Pkcs1Encoding rsaEncoding = new Pkcs1Encoding((IAsymmetricBlockCipher)new RsaEngine());
+
+    private static readonly System.Threading.Lock rsaLock = new System.Threading.Lock();
+
+    /// <summary>
+    /// Only TLS 1.2 and 1.3 are offered by default.
+    /// </summary>
+    public static SslProtocols TlsVersions = SslProtocols.Tls12 | SslProtocols.Tls13;
+
+    private static string publicKey = string.Empty;
+
+    private static readonly System.Threading.Lock publicKeyLock = new System.Threading.Lock();
+
+    private static bool proxyActive = false;
+
+    private static readonly System.Threading.Lock proxyActiveLock = new System.Threading.Lock();
+
+    private static ProxyClient primaryClient = null;
+
+    private static readonly System.Threading.Lock primaryClientLock = new System.Threading.Lock();
+
+    private static ProxyClient secondaryClient = null;
+
+    private static readonly System.Threading.Lock secondaryClientLock = new System.Threading.Lock();
+
+    private static DateTime lastRefreshTime = default(DateTime);
+    private static readonly System.Threading.Lock lastRefreshLock = new System.Threading.Lock();
+
+    /// <summary>
+    /// Nested concurrent maps: host, then line key, to proxy line info.
+    /// </summary>
+    public static ConcurrentDictionary<string, ConcurrentDictionary<string, SolvoMex.Lib.ProxyLineInfo>> ProxyLinesByHost = new ConcurrentDictionary<string, ConcurrentDictionary<string, SolvoMex.Lib.ProxyLineInfo>>();
+
+    public static ConcurrentDictionary<string, string> ResolvedUrls = new ConcurrentDictionary<string, string>();
+
+    public static ConcurrentDictionary<string, ProxyTarget> CachedItems = new ConcurrentDictionary<string, ProxyTarget>();
+
+    /// <summary>
+    /// Plain HashSet and Dictionary below are not thread-safe, unlike the concurrent maps above.
+    /// </summary>
+    public static HashSet<string> SeenKeys = new HashSet<string>();
+
+    public static Dictionary<string, ResourceHandler> ServerProfiles = new Dictionary<string, ResourceHandler>();
+}

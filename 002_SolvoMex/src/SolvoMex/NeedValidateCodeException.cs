@@ -1,0 +1,9 @@
+using System;
+
+namespace SolvoMex {
+    [Serializable]
+    public class NeedValidateCodeException : Exception
+    {
+        public NeedValidateCodeException() { }
+    }
+}

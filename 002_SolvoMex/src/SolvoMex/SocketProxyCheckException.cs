@@ -1,0 +1,9 @@
+using System;
+
+namespace SolvoMex {
+    [Serializable]
+    public class SocketProxyCheckException : Exception
+    {
+        public SocketProxyCheckException() { }
+    }
+}

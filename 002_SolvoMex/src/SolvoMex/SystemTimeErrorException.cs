@@ -1,0 +1,10 @@
+using System;
+
+namespace SolvoMex
+{
+    [Serializable]
+    public class SystemTimeErrorException: Exception
+    {
+        public SystemTimeErrorException() { }
+    }
+}
