@@ -32,15 +32,16 @@ sealed partial class CacheSettingsTabPage : ModuleInfomationTabPageBase
     public CacheSettingsTabPage() : base(ModuleInfomation.ModuleID, Lang.Get("Dmm Aigis"), @"C:\DataCenter\Imgs\AigisGo.png")
     {
         userControl_LocalCacheAndAvoidNetErrInfoBody = new UserControl_LocalCacheAndAvoidNetErrInfoBody();
-        // The delegates are read lazily, so the cache body sees the current hash data, country
-        // code and ignore flag each time it asks rather than values fixed at construction.
+        // The module has no resource list in this version: the count is the files the cache
+        // folder holds, read each time the body asks, and the total is unknown (-1), which the
+        // body shows as waiting.
         userControl_LocalCacheAndAvoidNetErrInfoBody.EnableLocalCache(
             ModuleConstants.LocalStaticGameFilesHashSaveDataRootPath,
             ModuleConstants.LocalStaticGameFilesHashSaveDataTempPath,
-            () => StaticGameFilesHashSaveData,
-            () => UpdateStaticGameFilesHashSaveData(),
-            () => UserControl_GeoLocationInfoBody.CountryCode,
-            () => IgnoreStaticUpdateFilesCheck);
+            () => UserControl_LocalCacheAndAvoidNetErrInfoBody.CountFiles(ModuleConstants.LocalStaticGameFilesHashSaveDataRootPath),
+            () => -1,
+            () => [],
+            (_, _) => { });
         // Local cache files are checked with MD5 hashes.
         userControl_LocalCacheAndAvoidNetErrInfoBody.LocalCacheCheckHashType = SolvoMex.Lib.GameCacheCheckSave.HashType.MD5;
         AddTopLinePanel<Grid>().Children.Add(userControl_LocalCacheAndAvoidNetErrInfoBody);

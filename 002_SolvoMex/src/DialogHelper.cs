@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using System.Threading.Tasks;
+using Avalonia.Layout;
+using Avalonia.Threading;
 using Avalonia.Controls;
 using SolvoMex.Modules;
 using SolvoMex.Modules.DmmAigis;
@@ -23,5 +26,48 @@ internal sealed class DialogHelper
     public static async Task AwaitDefaultTask()
     {
         await Program.RunDefaultTask();
+    }
+
+    private static readonly List<Window> Notifications = [];
+
+    /// <summary>
+    /// Shows a small notice at the bottom right of the screen that closes itself after the given
+    /// milliseconds.
+    /// </summary>
+    public static void Notify(string title, string message, int milliseconds)
+    {
+        Dispatcher.UIThread.Post(() =>
+        {
+            var window = new Window
+            {
+                Title = title,
+                Width = 320,
+                SizeToContent = SizeToContent.Height,
+                CanResize = false,
+                ShowActivated = false,
+                Topmost = true,
+                Content = new TextBlock { Text = message, TextWrapping = Avalonia.Media.TextWrapping.Wrap, Margin = new(15) },
+            };
+            window.Opened += (_, _) =>
+            {
+                var area = window.Screens.Primary?.WorkingArea;
+                if (area != null) window.Position = new(area.Value.Right - (int)window.Bounds.Width - 10, area.Value.Bottom - (int)window.Bounds.Height - 40);
+            };
+            window.Closed += (_, _) => Notifications.Remove(window);
+            Notifications.Add(window);
+            window.Show();
+            DispatcherTimer.RunOnce(window.Close, System.TimeSpan.FromMilliseconds(milliseconds));
+        });
+    }
+
+    /// <summary>
+    /// Closes every notice still open.
+    /// </summary>
+    public static void CloseAll()
+    {
+        Dispatcher.UIThread.Post(() =>
+        {
+            foreach (var window in Notifications.ToArray()) window.Close();
+        });
     }
 }

@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Net.Security;
 using Microsoft.Extensions.Primitives;
 using SolvoMex.StableLib;
-using SolvoMex.StableLib.IO;
 
 sealed partial class HttpRequestInfo
 {

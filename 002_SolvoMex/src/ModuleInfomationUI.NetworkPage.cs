@@ -20,15 +20,16 @@ sealed partial class LocalCacheTabPage : ModuleInfomationTabPageBase
 	public LocalCacheTabPage() : base("ShiroproRe", Lang.Get("网络和缓存设置"), "acc_abcd1234")
 	{
 		_localCacheInfoBody = new UserControl_LocalCacheAndAvoidNetErrInfoBody();
-		// Each lambda re-reads ModuleConfig on every call, so later toggles show up without
-		// re-registering; the last one always reports true.
+		// The module has no resource list in this version: the count is the files the cache
+		// folder holds, read each time the body asks, and the total is unknown (-1), which the
+		// body shows as waiting.
 		_localCacheInfoBody.EnableLocalCache(
 			ModuleConstants.UserShiroRe_LocalCache_LoginData,
 			ModuleConstants.UserShiroRe_LocalCache_PortData,
-			() => ModuleConfig.UseLocalCache,
-			() => ModuleConfig.AutoDownloadCache,
-			() => ModuleConfig.UseRemoteCache,
-			() => true
+			() => UserControl_LocalCacheAndAvoidNetErrInfoBody.CountFiles(ModuleConstants.UserShiroRe_LocalCache_LoginData),
+			() => -1,
+			() => [],
+			(_, _) => { }
 		);
 		_localCacheInfoBody.LocalCacheCheckHashType = SolvoMex.Lib.GameCacheCheckSave.HashType.MD5;
 		AddTopLinePanel<Grid>().Children.Add(_localCacheInfoBody);

@@ -114,7 +114,7 @@ internal sealed partial class Program
         }
     }
 
-    static async Task RestartProgram()
+    internal static async Task RestartProgram()
     {
         // The mutex is released before starting the new process so its single-instance check can
         // succeed.

@@ -13,6 +13,8 @@ using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
+using ModuleStatus = SolvoMex.ModuleStatus;
+using ModulesStatus = SolvoMex.ModulesStatus;
 
 internal sealed partial class ProxyClient : HttpResponses
 {
@@ -57,7 +59,7 @@ internal sealed partial class ProxyClient : HttpResponses
         var extra = new Dictionary<HeaderKey, string>();
         foreach (ResourceHandler module in RuntimeState.ServerProfiles.Values)
         {
-            taskLoop = await module.ProcessAsync(httpContext, context, taskLoop.uRL, reqheader, modifyResHeader, taskLoop.cfg, extra);
+            taskLoop = await module.ProcessClientConnectionAsync(httpContext, context, taskLoop.uRL, reqheader, modifyResHeader, taskLoop.cfg, extra);
             if (taskLoop.nextLoop) return;
         }
 
@@ -620,7 +622,7 @@ internal sealed partial class ProxyClient : HttpResponses
     #endregion RunStatusReport
 
     #region ConnectThroughLine
-    private static async Task<(Socket?, Stream?)> ConnectThroughLine(ProxyLineInfo line, string targetHost, int targetPort)
+    internal static async Task<(Socket?, Stream?)> ConnectThroughLine(ProxyLineInfo line, string targetHost, int targetPort)
     {
         Socket? socket = null;
         Stream? stream = null;

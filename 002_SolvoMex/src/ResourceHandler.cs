@@ -9,8 +9,52 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Primitives;
 using SolvoMex;
 
-internal class ResourceHandler
+internal class ResourceHandler : IStartable
 {
+    /// <summary>
+    /// The module's name, as ModulesStatus names it.
+    /// </summary>
+    public readonly string Name;
+
+    private readonly Func<SolvoMex.Modules.ModuleInfomationTabPageBase>? createPage;
+
+    private readonly Func<Task>? start;
+
+    private SolvoMex.Modules.ModuleInfomationTabPageBase? page;
+
+    public ResourceHandler(string name, Func<SolvoMex.Modules.ModuleInfomationTabPageBase>? createPage, Func<Task>? start)
+    {
+        Name = name;
+        this.createPage = createPage;
+        this.start = start;
+    }
+
+    /// <summary>
+    /// Runs the module's start work in the background; a failure is logged.
+    /// </summary>
+    public void Start()
+    {
+        if (start == null) return;
+        Task.Run(start).ContinueWith(x => RuntimeState.GeneralLogWriter.Writer(Name + ": " + x.Exception), TaskContinuationOptions.OnlyOnFaulted);
+    }
+
+    /// <summary>
+    /// Adds the module's page, made on first use, to the main window's list; a module without
+    /// a page adds nothing.
+    /// </summary>
+    public void CreateMyself(List<SolvoMex.Modules.ModuleInfomationTabPageBase> pages)
+    {
+        if (createPage == null) return;
+        page ??= createPage();
+        pages.Add(page);
+    }
+
+    public void ResetUI() => page?.ResetUI();
+
+    public void DisplayUI() => page?.TimerTickRefreshUI();
+
+    public void ResetLanguage() => page?.ResetLanguage();
+
     public async Task<(bool IgnoreConnection, Uri ProcessedUri, ProxyTarget PassThroughInfo)> ProcessClientConnectionAsync(HttpContext Context, HttpRequestInfo Source, Uri ResolvedUri, Dictionary<string, StringValues> RequestHeaders, Dictionary<string, string> Parameters, ProxyTarget Route, Dictionary<HeaderKey, string> HeaderMap)
     {
         return await Task.FromResult((false, ResolvedUri, Route));
@@ -21,7 +65,7 @@ internal class ResourceHandler
         return await Task.FromResult<(bool, Socket, Stream, ProxyTarget)>((false, null, null, Route));
     }
 
-    public static async Task<bool> ProcessExternalCacheAsync(string FilePath, Global.DownloadResourceInfo ResourceInfo, HttpContext Context, Dictionary<string, StringValues> RequestHeaders, Dictionary<string, string> Parameters, CacheDirective CacheMode, bool SkipBody)
+    public static async Task<bool> ProcessExternalCacheAsync(string FilePath, SolvoMex.Global.DownloadResourceInfo ResourceInfo, HttpContext Context, Dictionary<string, StringValues> RequestHeaders, Dictionary<string, string> Parameters, CacheDirective CacheMode, bool SkipBody)
     {
         Stream fileStream = null;
         FileInfo fileInfo = null;
@@ -78,14 +122,14 @@ internal class ResourceHandler
                 // seconds only.
                 if (difference > -2d && difference < 2d)
                 {
-                    await HttpResponses.cbr(Context, 304, null, null, null);
+                    await HttpResponses.SendHttpResponse(Context, 304, null, null, null);
                     return true;
                 }
             }
 
             // FileShare.ReadWrite lets the file stay open while another process rewrites it.
             fileStream = new FileStream(fileInfo.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            fileStream = EmptyMarker2.cox(fileStream);
+            fileStream = EmptyMarker2.Transform(fileStream);
             // The length is taken after wrapping the stream, so the length header matches the
             // bytes actually sent.
             long length = fileStream.Length;
@@ -99,7 +143,7 @@ internal class ResourceHandler
 
             string fileExtension = fileInfo.Extension.ToLower();
             string contentType;
-            if (Alphabets.aen.TryGetValue(fileExtension, out string knownType)) contentType = knownType; else contentType = StringDecoder.ckv(-2123399945);
+            if (Alphabets.MimeTypes.TryGetValue(fileExtension, out string knownType)) contentType = knownType; else contentType = StringDecoder.ckv(-2123399945);
             if (!string.IsNullOrWhiteSpace(contentType)) responseHeaders[StringDecoder.ckv(-2123403553)] = contentType;
             // Echoes the request's origin only if Parameters did not already set this header.
             if (RequestHeaders.TryGetValue(StringDecoder.ckv(-2123406241), out StringValues origin) && !string.IsNullOrEmpty((string)origin) && !responseHeaders.ContainsKey(StringDecoder.ckv(-2123406260)))
@@ -107,7 +151,7 @@ internal class ResourceHandler
             responseHeaders[StringDecoder.ckv(-2123414622)] = string.Format(StringDecoder.ckv(-2123414570), (object)fileInfo.LastWriteTimeUtc);
             responseHeaders[StringDecoder.ckv(-2123407006)] = length.ToString();
 
-            await HttpResponses.cbr(Context, 200, null, responseHeaders, null);
+            await HttpResponses.SendHttpResponse(Context, 200, null, responseHeaders, null);
         }
 
         // Returns false when neither file exists, and no response has been written at that point.

@@ -12,6 +12,7 @@ using Org.BouncyCastle.Crypto.Encodings;
 using Org.BouncyCastle.Crypto.Engines;
 using SolvoMex.Global;
 using SolvoMex.Lib;
+using SolvoMex.Lib.Proxy;
 
 /// <summary>
 /// Process-wide shared state; most mutable fields have a dedicated lock so unrelated state does not
@@ -111,4 +112,142 @@ internal sealed class RuntimeState
     public static HashSet<string> SeenKeys = new HashSet<string>();
 
     public static Dictionary<string, ResourceHandler> ServerProfiles = new Dictionary<string, ResourceHandler>();
+
+    public static MitmManager GoLocalCacheMitmManager = null;
+
+    public static MitmManager TokenizationMitmManager = null;
+
+    public static volatile bool IsPreInitialized = false;
+
+    public static volatile bool IsInitialized = false;
+
+    public static DateTime LastInitializeTime = default(DateTime);
+
+    /// <summary>
+    /// The exit is under way. The windows and the init loop read it under the names below.
+    /// </summary>
+    public static volatile bool Exiting = false;
+
+    public static bool AppCloseing => Exiting;
+
+    public static bool isShutingdown => Exiting;
+
+    public static bool IsRunning => Exiting;
+
+    public static bool IsIllegalQuitApplication => Exiting;
+
+    /// <summary>
+    /// The area code the maker's pre-init reported; Language.System when it named none, with
+    /// SystemAppeared set.
+    /// </summary>
+    public static string AppearedLanguage = string.Empty;
+
+    public static bool SystemAppeared = false;
+
+    public static volatile bool CertIsInstalled = false;
+
+    public static LogWriter GeneralLogWriter => MainLog;
+
+    public static LogWriter GetImportantMemo()
+    {
+        using (errorLogLock.EnterScope()) return errorLog;
+    }
+
+    private static string networkMode = string.Empty;
+
+    public static string GetNetworkMode()
+    {
+        using (connectedLock.EnterScope()) return networkMode;
+    }
+
+    public static void SetNetworkMode(string mode)
+    {
+        using (connectedLock.EnterScope()) networkMode = mode ?? string.Empty;
+    }
+
+    private static DateTime gameLineFailedAt = default(DateTime);
+
+    /// <summary>
+    /// The slow game line counts as down for a minute after it last failed.
+    /// </summary>
+    public static bool IsGameLineAvailable()
+    {
+        using (lastCheckLock.EnterScope()) return (DateTime.UtcNow - gameLineFailedAt).TotalSeconds > 60;
+    }
+
+    public static void MarkGameLineFailure(DateTime failedAt)
+    {
+        using (lastCheckLock.EnterScope()) gameLineFailedAt = failedAt;
+    }
+
+    private static string userName = string.Empty;
+
+    private static bool isVip = false;
+
+    private static DateTime expireTime = default(DateTime);
+
+    private static bool accessAllowed = true;
+
+    /// <summary>
+    /// Takes the account the maker's sign-in answered with; an empty token signs out.
+    /// </summary>
+    public static void SetLogin(string token, string user, bool vip, DateTime expire)
+    {
+        using (currentTokenLock.EnterScope())
+        {
+            currentToken = token ?? string.Empty;
+            userName = user ?? string.Empty;
+            isVip = vip;
+            expireTime = expire;
+            lastConnectTime = DateTime.Now;
+            accessAllowed = true;
+        }
+    }
+
+    public static string GetToken()
+    {
+        using (currentTokenLock.EnterScope()) return currentToken;
+    }
+
+    public static bool HasLogedIn()
+    {
+        using (currentTokenLock.EnterScope()) return !string.IsNullOrEmpty(currentToken);
+    }
+
+    public static bool GetIsVIP()
+    {
+        using (currentTokenLock.EnterScope()) return isVip;
+    }
+
+    public static DateTime GetLoginDateTime()
+    {
+        using (currentTokenLock.EnterScope()) return lastConnectTime;
+    }
+
+    public static string GetUserName()
+    {
+        using (currentTokenLock.EnterScope()) return userName;
+    }
+
+    public static DateTime GetExpireTime()
+    {
+        using (currentTokenLock.EnterScope()) return expireTime;
+    }
+
+    /// <summary>
+    /// Taken away when the maker's server refuses a download.
+    /// </summary>
+    public static void SetAccessAllowed(bool allowed)
+    {
+        using (currentTokenLock.EnterScope()) accessAllowed = allowed;
+    }
+
+    /// <summary>
+    /// A signed-in, paid account whose time has not run out, and that no refusal has taken away.
+    /// </summary>
+    public static bool HasFullAccess()
+    {
+        using (currentTokenLock.EnterScope())
+            return !string.IsNullOrEmpty(currentToken) && isVip && expireTime > DateTime.Now && accessAllowed;
+    }
 }

@@ -19,4 +19,18 @@ internal sealed class StringPairSelector
     private static int rotationCount;
 
     private static readonly System.Threading.Lock selectionLock;
+
+    /// <summary>
+    /// Takes the two base addresses in turn.
+    /// </summary>
+    public static string GetBaseUrl()
+    {
+        using (selectionLock.EnterScope())
+        {
+            var url = options[selectedIndex];
+            selectedIndex = (selectedIndex + 1) % options.Length;
+            rotationCount++;
+            return url;
+        }
+    }
 }

@@ -12,4 +12,50 @@ internal sealed class ThrottleState
     /// </summary>
     public ushort MaxRequests = 0;
     public ushort WindowSize = 0;
+
+    /// <summary>
+    /// When this endpoint was taken out of use; default while it is usable.
+    /// </summary>
+    private DateTime _failedAt;
+
+    public DateTime exx()
+    {
+        using (_lock.EnterScope()) return _failedAt;
+    }
+
+    /// <summary>
+    /// Puts the endpoint back in use and starts a new failure count.
+    /// </summary>
+    public void exy()
+    {
+        using (_lock.EnterScope())
+        {
+            _failedAt = default;
+            _requestCount = 0;
+        }
+    }
+
+    /// <summary>
+    /// Counts a failure in the current window of WindowSize seconds; more than MaxRequests
+    /// failures in one window take the endpoint out of use.
+    /// </summary>
+    public void ReportFailure()
+    {
+        using (_lock.EnterScope())
+        {
+            var now = DateTime.Now;
+            if ((now - _windowStart).TotalSeconds > WindowSize)
+            {
+                _windowStart = now;
+                _requestCount = 0;
+            }
+            _requestCount++;
+            if (_requestCount > MaxRequests) _failedAt = now;
+        }
+    }
+
+    public void ReportSuccess()
+    {
+        using (_lock.EnterScope()) _requestCount = 0;
+    }
 }

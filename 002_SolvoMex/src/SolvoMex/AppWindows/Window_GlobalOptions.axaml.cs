@@ -392,7 +392,7 @@ public class Window_GlobalOptions : Window
     /// <summary>
     /// Selects the whole read-only address so it can be copied in one step.
     /// </summary>
-    private void TextBox_PacAutoProxyScriptPath_GotFocus(object sender, FocusChangedEventArgs e)
+    private void TextBox_PacAutoProxyScriptPath_GotFocus(object sender, GotFocusEventArgs e)
     {
         if (TextBox_PacAutoProxyScriptPath != null)
             TextBox_PacAutoProxyScriptPath.SelectionStart = 0;

@@ -7,7 +7,7 @@ using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media;
-using SolvoMex.Lib.GameCacheCheckSave;
+using static SolvoMex.Lib.GameCacheCheckSave;
 using SolvoMex.StableLib.Helper;
 using SolvoMex.StableLib.Control;
 
@@ -146,7 +146,7 @@ namespace SolvoMex.Modules
 
         public void TimerTickRefreshUI() {
             // Until the runtime is ready, the button is disabled and both values read "wait".
-            if (!RuntimeState.IsReady()) {
+            if (!RuntimeState.IsReady) {
                 if (Button_CheckGameCacheCrc32?.IsEnabled == true) {
                     Button_CheckGameCacheCrc32.IsEnabled = false;
                 }

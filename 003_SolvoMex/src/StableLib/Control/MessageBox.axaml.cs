@@ -7,7 +7,7 @@ using System.Text.Json;
 namespace SolvoMex.StableLib.Control;
 
 public enum MessageBoxResult { OK, Cancel, Yes, No }
-public enum MessageBoxButton { OK, OKCancel, YesNo, YesNoCancel }
+public enum MessageBoxButton { OK, OKCancel, YesNo, YesNoCancel, Ok = OK, NoYes = YesNo }
 public enum MessageBoxImage
 {
     None = 0,

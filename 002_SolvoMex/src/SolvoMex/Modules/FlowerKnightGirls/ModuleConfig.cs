@@ -6,14 +6,14 @@ namespace SolvoMex.Modules.FlowerKnightGirls
         public static bool LocalHack_UseFullBook;
 
         /// <summary>
-        /// Runs once before first use, setting these defaults and passing this namespace to at.ni.
+        /// Runs once before first use, setting these defaults and passing this namespace to ModuleConfigRegistry.Register.
         /// </summary>
         static ModuleConfig()
         {
             UseRemoteCache = true;
             LocalHack_UseFullBook = false;
 
-            at.ni(typeof(ModuleConfig).Namespace);
+            ModuleConfigRegistry.Register(typeof(ModuleConfig).Namespace);
         }
     }
 }

@@ -5,7 +5,6 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using SolvoMex.StableLib.Control;
-using SolvoMex.StableLib.Event;
 using SolvoMex.StableLib.Helper;
 using SolvoMex.StableLib.UI;
 using System.Runtime.CompilerServices;

@@ -1,0 +1,32 @@
+using System.IO;
+
+using SolvoMex.Global;
+
+namespace SolvoMex.Modules.KanColle;
+
+internal sealed class ModuleConstants
+{
+	public const string ModuleKey = "KanColle";
+
+	public static string ModuleDataPath = Path.Combine(Predefine.dat, "Modules", "KanColle");
+
+	/// <summary>
+	/// The cache folders of the modules, each named after its module's MemoFilename.
+	/// </summary>
+	public static string CacheRoot = Path.Combine(Predefine.dat, "Cache");
+
+	/// <summary>
+	/// The file the cache check of the default game server keeps its results in.
+	/// </summary>
+	public static string DefaultGameServer = Path.Combine(ModuleDataPath, "GameCacheCheckSave.json");
+
+	public static string GetConfigLocation() => ModuleConfigRegistry.GetConfigPath(typeof(ModuleConfig).Namespace!);
+}
+
+internal static class ConstString
+{
+	/// <summary>
+	/// The module's key, under which its page, files and config messages go.
+	/// </summary>
+	public const string DeserializeKey = ModuleConstants.ModuleKey;
+}
