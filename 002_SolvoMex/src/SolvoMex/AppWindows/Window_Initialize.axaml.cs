@@ -191,8 +191,8 @@ public class Window_Initialize : Window
                     }
                     catch (VersionTooOldException)
                     {
-                        // Rethrown so a too-old version is never retried; the outer handler logs
-                        // it and requests exit.
+                        // Rethrown so a too-old version is never retried; the thread's handler
+                        // logs it, shows its message and requests exit.
                         throw;
                     }
                     catch (Exception e)
@@ -265,7 +265,7 @@ public class Window_Initialize : Window
             ProxyLineRegistry.Refresh();
             await Bootstrapper.CheckServerName();
         }
-        catch (Exception ex)
+        catch (Exception ex) when (ex is not VersionTooOldException)
         {
             RuntimeState.GeneralLogWriter.Writer(ex.ToString());
             await Program.RequestExitApplication();
