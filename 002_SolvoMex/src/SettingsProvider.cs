@@ -76,11 +76,6 @@ internal sealed class SettingsProvider
     }
 
     /// <summary>
-    /// Forgets the settings in memory, so the next use reads them from disk again.
-    /// </summary>
-    public static void Reload() => config = null;
-
-    /// <summary>
     /// Applies the language and writes the settings. A language that cannot be loaded throws and
     /// puts the current one back into LanguageCode.
     /// </summary>

@@ -1,0 +1,104 @@
+extern alias maker;
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using maker::MakerServer;
+using SolvoMex.Global;
+
+namespace SolvoMex.Tests;
+
+/// <summary>
+/// What the tests share: the stand-in of the maker's server, started once, and a fresh start of
+/// the program's settings and state for each test that asks.
+/// </summary>
+internal static class TestEnvironment
+{
+    private static readonly Lazy<Task<MakerServerApp>> server = new(() =>
+        MakerServerApp.StartAsync(0, 0, Path.Combine(AppContext.BaseDirectory, "data.json")));
+
+    public static Task<MakerServerApp> Server => server.Value;
+
+    public static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    /// <summary>
+    /// Deletes the data folder and the settings in memory, and points the settings at the stand-in
+    /// and a free proxy port.
+    /// </summary>
+    public static async Task<MakerServerApp> ResetAsync()
+    {
+        var stand = await Server;
+        if (Directory.Exists(Predefine.dat)) Directory.Delete(Predefine.dat, true);
+        typeof(SettingsProvider).GetField("config", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, null);
+        SettingsProvider.GetConfig().ApiServer = stand.ApiBase;
+        SettingsProvider.GetConfig().LocalProxyPort = FreePort();
+        RuntimeState.SetLogin(string.Empty, string.Empty, false, default);
+        RuntimeState.ServerProfiles.Clear();
+        return stand;
+    }
+
+    /// <summary>
+    /// Init as the program does it: the node, the init data and the lines.
+    /// </summary>
+    public static async Task InitializeAsync()
+    {
+        await ServerClient.InitializeAppearance(await ServerClient.GetAvailableNode());
+        ProxyLineRegistry.Refresh();
+    }
+
+    /// <summary>
+    /// Sends CONNECT to the proxy at the port and returns the status line and the open stream.
+    /// </summary>
+    public static async Task<(string Status, NetworkStream Stream, TcpClient Client)> ConnectAsync(int proxyPort, string target)
+    {
+        var client = new TcpClient();
+        await client.ConnectAsync(IPAddress.Loopback, proxyPort);
+        var stream = client.GetStream();
+        await stream.WriteAsync(Encoding.ASCII.GetBytes($"CONNECT {target} HTTP/1.1\r\nHost: {target}\r\n\r\n"));
+        return (await ReadHeadAsync(stream), stream, client);
+    }
+
+    /// <summary>
+    /// Reads a response head up to its blank line.
+    /// </summary>
+    public static async Task<string> ReadHeadAsync(Stream stream)
+    {
+        var head = new StringBuilder();
+        var one = new byte[1];
+        while (!head.ToString().EndsWith("\r\n\r\n") && await stream.ReadAsync(one) > 0) head.Append((char)one[0]);
+        return head.ToString();
+    }
+
+    /// <summary>
+    /// TLS over the tunnel, taking any certificate and keeping the one the server showed.
+    /// </summary>
+    public static async Task<(SslStream Tls, X509Certificate2 Certificate)> TlsAsync(Stream stream, string host)
+    {
+        X509Certificate2 shown = null;
+        var tls = new SslStream(stream, false, (_, certificate, _, _) =>
+        {
+            shown = new X509Certificate2(certificate!);
+            return true;
+        });
+        await tls.AuthenticateAsClientAsync(new SslClientAuthenticationOptions { TargetHost = host, ApplicationProtocols = [SslApplicationProtocol.Http11] });
+        return (tls, shown);
+    }
+
+    /// <summary>
+    /// A GET over the stream; returns the response head.
+    /// </summary>
+    public static async Task<string> GetAsync(Stream stream, string host, string path)
+    {
+        await stream.WriteAsync(Encoding.ASCII.GetBytes($"GET {path} HTTP/1.1\r\nHost: {host}\r\n\r\n"));
+        return await ReadHeadAsync(stream);
+    }
+}
