@@ -2,10 +2,8 @@ using System.IO.Compression;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
-using System.Net.WebSockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Primitives;
 using SolvoMex.Helper;
@@ -246,26 +244,13 @@ public class ProxyTests : IAsyncLifetime
     [Fact]
     public async Task SocketHubSendsAConfigChangeToEveryClient()
     {
-        await using var app = WebApplication.CreateSlimBuilder().Build();
-        app.Urls.Add("http://127.0.0.1:0");
-        app.UseWebSockets();
-        app.Run(SocketHub.AcceptAsync);
-        await app.StartAsync();
-        var url = new Uri(app.Urls.First().Replace("http", "ws"));
-        using var first = new ClientWebSocket();
-        using var second = new ClientWebSocket();
-        await first.ConnectAsync(url, CancellationToken.None);
-        await second.ConnectAsync(url, CancellationToken.None);
-        await Task.Delay(200);
+        using var first = await TestEnvironment.HubClientAsync();
+        using var second = await TestEnvironment.HubClientAsync();
 
         await SocketHub.Broadcast("KanColle", new Dictionary<string, object> { ["UseLocalCache"] = false });
 
-        foreach (var client in new[] { first, second })
-        {
-            var buffer = new byte[1024];
-            var received = await client.ReceiveAsync(buffer, CancellationToken.None);
-            Assert.Equal("{\"module\":\"KanColle\",\"config\":{\"UseLocalCache\":false}}", Encoding.UTF8.GetString(buffer, 0, received.Count));
-        }
+        Assert.Equal("{\"module\":\"KanColle\",\"config\":{\"UseLocalCache\":false}}", await TestEnvironment.ReceiveAsync(first));
+        Assert.Equal("{\"module\":\"KanColle\",\"config\":{\"UseLocalCache\":false}}", await TestEnvironment.ReceiveAsync(second));
     }
 
     [Fact]

@@ -2,6 +2,8 @@ extern alias maker;
 using System.Net;
 using System.Net.Security;
 using System.Net.Sockets;
+using System.Net.WebSockets;
+using Microsoft.AspNetCore.Builder;
 using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -16,8 +18,11 @@ namespace SolvoMex.Tests;
 /// </summary>
 internal static class TestEnvironment
 {
+    /// <summary>
+    /// Started on the thread pool, so no test's UI dispatcher holds its loops.
+    /// </summary>
     private static readonly Lazy<Task<MakerServerApp>> server = new(() =>
-        MakerServerApp.StartAsync(0, 0, Path.Combine(AppContext.BaseDirectory, "data.json")));
+        Task.Run(() => MakerServerApp.StartAsync(0, 0, Path.Combine(AppContext.BaseDirectory, "data.json"))));
 
     public static Task<MakerServerApp> Server => server.Value;
 
@@ -100,5 +105,33 @@ internal static class TestEnvironment
     {
         await stream.WriteAsync(Encoding.ASCII.GetBytes($"GET {path} HTTP/1.1\r\nHost: {host}\r\n\r\n"));
         return await ReadHeadAsync(stream);
+    }
+
+    private static readonly Lazy<Task<Uri>> hub = new(() => Task.Run(async () =>
+    {
+        var app = WebApplication.CreateSlimBuilder().Build();
+        app.Urls.Add("http://127.0.0.1:0");
+        app.UseWebSockets();
+        app.Run(SocketHub.AcceptAsync);
+        await app.StartAsync();
+        return new Uri(app.Urls.First().Replace("http", "ws"));
+    }));
+
+    /// <summary>
+    /// A WebSocket client that SocketHub holds, as ProxyVoid hands clients to it.
+    /// </summary>
+    public static async Task<ClientWebSocket> HubClientAsync()
+    {
+        var client = new ClientWebSocket();
+        await client.ConnectAsync(await hub.Value, CancellationToken.None);
+        await Task.Delay(200);
+        return client;
+    }
+
+    public static async Task<string> ReceiveAsync(ClientWebSocket client)
+    {
+        var buffer = new byte[4096];
+        var received = await client.ReceiveAsync(buffer, CancellationToken.None).WaitAsync(TimeSpan.FromSeconds(10));
+        return Encoding.UTF8.GetString(buffer, 0, received.Count);
     }
 }
