@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Avalonia.Layout;
 using Avalonia.Threading;
 using Avalonia.Controls;
 using SolvoMex.Modules;
@@ -31,8 +30,7 @@ internal sealed class DialogHelper
     private static readonly List<Window> Notifications = [];
 
     /// <summary>
-    /// Shows a small notice at the bottom right of the screen that closes itself after the given
-    /// milliseconds.
+    /// Shows a small notice that closes itself after the given milliseconds.
     /// </summary>
     public static void Notify(string title, string message, int milliseconds)
     {
@@ -47,11 +45,6 @@ internal sealed class DialogHelper
                 ShowActivated = false,
                 Topmost = true,
                 Content = new TextBlock { Text = message, TextWrapping = Avalonia.Media.TextWrapping.Wrap, Margin = new(15) },
-            };
-            window.Opened += (_, _) =>
-            {
-                var area = window.Screens.Primary?.WorkingArea;
-                if (area != null) window.Position = new(area.Value.Right - (int)window.Bounds.Width - 10, area.Value.Bottom - (int)window.Bounds.Height - 40);
             };
             window.Closed += (_, _) => Notifications.Remove(window);
             Notifications.Add(window);
