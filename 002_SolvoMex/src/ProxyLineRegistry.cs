@@ -145,20 +145,27 @@ internal sealed class ProxyLineRegistry
     public static string GetPacScript(string host, int port)
     {
         if (port == 0) port = SettingsProvider.GetSettings().LocalProxyPort;
-        var hosts = new SortedSet<string>(StringComparer.Ordinal);
-        var postfixs = new SortedSet<string>(StringComparer.Ordinal);
-        hosts.UnionWith(HostConstants.BlacklistHosts_ForCN.Concat(HostConstants.HaveStaticFileCdnHosts_ForCN).Concat(HostConstants.Hosts_NeedJP)
-            .Concat(HostConstants.NeedMediaSocketProxyHosts_NeedJP).Concat(HostConstants.NeedMediaSocketProxyHosts_NeedHK).Concat(HostConstants.Hosts_ForCN)
-            .Concat(HostConstants.NeedMediaSocketProxyHosts_ForGFW).Concat(HostConstants.ChinaMobileHosts).Concat(HostConstants.OtherPacHosts));
-        postfixs.UnionWith(HostConstants.BlacklistHostPostfixs_ForCN.Concat(HostConstants.HaveStaticFileCdnHostPostfixs_ForCN).Concat(HostConstants.HostPostfixs_NeedJP)
-            .Concat(HostConstants.NeedMediaSocketProxyHostPostfixs_NeedJP).Concat(HostConstants.NeedMediaSocketProxyHostPostfixs_NeedHK).Concat(HostConstants.HostPostfixs_ForCN)
-            .Concat(HostConstants.NeedMediaSocketProxyHostPostfixs_ForGFW).Concat(HostConstants.ChinaMobileHostsPostfixs).Concat(HostConstants.OtherPacHostPostfixs));
+        (HashSet<string> Hosts, HashSet<string> Postfixs)[] lists =
+        [
+            (HostConstants.BlacklistHosts_ForCN, HostConstants.BlacklistHostPostfixs_ForCN),
+            (HostConstants.HaveStaticFileCdnHosts_ForCN, HostConstants.HaveStaticFileCdnHostPostfixs_ForCN),
+            (HostConstants.Hosts_NeedJP, HostConstants.HostPostfixs_NeedJP),
+            (HostConstants.NeedMediaSocketProxyHosts_NeedJP, HostConstants.NeedMediaSocketProxyHostPostfixs_NeedJP),
+            (HostConstants.NeedMediaSocketProxyHosts_NeedHK, HostConstants.NeedMediaSocketProxyHostPostfixs_NeedHK),
+            (HostConstants.Hosts_ForCN, HostConstants.HostPostfixs_ForCN),
+            (HostConstants.NeedMediaSocketProxyHosts_ForGFW, HostConstants.NeedMediaSocketProxyHostPostfixs_ForGFW),
+            (HostConstants.ChinaMobileHosts, HostConstants.ChinaMobileHostsPostfixs),
+            (HostConstants.OtherPacHosts, HostConstants.OtherPacHostPostfixs),
+        ];
+        var hosts = new SortedSet<string>(lists.SelectMany(x => x.Hosts), StringComparer.Ordinal);
+        var postfixs = new SortedSet<string>(lists.SelectMany(x => x.Postfixs), StringComparer.Ordinal);
+        var proxy = "\"PROXY " + host + ":" + port + "\"";
         var script = new StringBuilder();
         script.Append("var hosts = {").AppendJoin(",", hosts.Select(x => "\"" + x + "\":1")).Append("};\n");
         script.Append("var postfixs = [").AppendJoin(",", postfixs.Select(x => "\"" + x + "\"")).Append("];\n");
         script.Append("function FindProxyForURL(url, host) {\n");
-        script.Append("    if (hosts.hasOwnProperty(host)) return \"PROXY ").Append(host).Append(':').Append(port).Append("\";\n");
-        script.Append("    for (var i = 0; i < postfixs.length; i++) if (dnsDomainIs(host, postfixs[i])) return \"PROXY ").Append(host).Append(':').Append(port).Append("\";\n");
+        script.Append("    if (hosts.hasOwnProperty(host)) return ").Append(proxy).Append(";\n");
+        script.Append("    for (var i = 0; i < postfixs.length; i++) if (dnsDomainIs(host, postfixs[i])) return ").Append(proxy).Append(";\n");
         script.Append("    return \"DIRECT\";\n}\n");
         return script.ToString();
     }

@@ -21,7 +21,7 @@ public class StartTests
         SettingsProvider.GetConfig().ModulesStatus.DmmAigis = ModuleStatus.Disable;
         SettingsProvider.Save();
 
-        typeof(SettingsProvider).GetField("config", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, null);
+        TestEnvironment.ForgetSettings();
 
         Assert.Equal("osaka", SettingsProvider.Current().NetworkLine);
         Assert.Equal(ModuleStatus.Disable, SettingsProvider.GetModuleSettings().DmmAigis);

@@ -43,13 +43,19 @@ internal static class TestEnvironment
     {
         var stand = await Server;
         if (Directory.Exists(Predefine.dat)) Directory.Delete(Predefine.dat, true);
-        typeof(SettingsProvider).GetField("config", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, null);
+        ForgetSettings();
         SettingsProvider.GetConfig().ApiServer = stand.ApiBase;
         SettingsProvider.GetConfig().LocalProxyPort = FreePort();
         RuntimeState.SetLogin(string.Empty, string.Empty, false, default);
         RuntimeState.ServerProfiles.Clear();
         return stand;
     }
+
+    /// <summary>
+    /// Drops the settings in memory, so the next use reads them from disk as a start does.
+    /// </summary>
+    public static void ForgetSettings() =>
+        typeof(SettingsProvider).GetField("config", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, null);
 
     /// <summary>
     /// Init as the program does it: the node, the init data and the lines.

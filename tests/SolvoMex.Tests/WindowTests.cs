@@ -182,7 +182,7 @@ public class WindowTests
         Control<Button>(select, "Button_OK").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
         Assert.False(select.isCancel);
 
-        typeof(SettingsProvider).GetField("config", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, null);
+        TestEnvironment.ForgetSettings();
         Program.RegisterModules();
         Assert.DoesNotContain("DmmAigis", RuntimeState.ServerProfiles.Keys);
         Assert.Contains("KanColle", RuntimeState.ServerProfiles.Keys);

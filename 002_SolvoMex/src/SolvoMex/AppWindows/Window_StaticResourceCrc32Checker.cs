@@ -91,7 +91,7 @@ public class Window_StaticResourceCrc32Checker : Window
             report?.Report((done++, map.Count));
             var relative = string.IsNullOrEmpty(info.LocalPath) ? key : info.LocalPath;
             if ((excludeStartPaths?.Any(relative.StartsWith) ?? false) || (excludeEndPaths?.Any(relative.EndsWith) ?? false)) continue;
-            var path = GetCachePath(directory, key, info);
+            var path = Path.Combine(directory, relative);
             var file = new FileInfo(path);
             if (!file.Exists)
             {
