@@ -38,9 +38,9 @@ public sealed class BufferedNetworkStream : Stream
             int ReadLength = await _networkStream.ReadAsync(buffer, cancellationToken);
             if (isFirstChunkOnConnection == true)
             {
-                // The flag is never cleared in this class, so every network read is copied in; the
-                // copy grows with the whole connection.
+                // Only the connection's first chunk is copied in; the flag is cleared after it.
                 await _memoryStream.WriteAsync(buffer[..ReadLength], cancellationToken);
+                isFirstChunkOnConnection = false;
             }
             return ReadLength;
         }

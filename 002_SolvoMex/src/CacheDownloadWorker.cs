@@ -242,30 +242,30 @@ internal sealed partial class CacheDownloadWorker
                 ModuleConfig.AutoDownloadCache_R18Mobile || ModuleConfig.AutoDownloadCache_AllMobile)
             {
                 // 自动缓存下载
-                if (PendingResources.TryGetValue(ResourceGroup.DmmPC_r18, out var dicDmmPCR18))
-                    if (dicDmmPCR18.Count > 0) needTmpList.AddRange(dicDmmPCR18.Values);
+                if (PendingResources.TryGetValue(ResourceGroup.DmmPC_ob, out var dicDmmPCOb))
+                    if (dicDmmPCOb.Count > 0) needTmpList.AddRange(dicDmmPCOb.Values);
                 if (ModuleConfig.AutoDownloadCache_R18PC)
+                {
+                    if (PendingResources.TryGetValue(ResourceGroup.DmmPC_r18, out var dicDmmPCR18))
+                        if (dicDmmPCR18.Count > 0) needTmpList.AddRange(dicDmmPCR18.Values);
+                }
+
+                if (ModuleConfig.AutoDownloadCache_AllPC)
                 {
                     if (PendingResources.TryGetValue(ResourceGroup.DmmPC_all, out var dicDmmPCAll))
                         if (dicDmmPCAll.Count > 0) needTmpList.AddRange(dicDmmPCAll.Values);
                 }
 
-                if (ModuleConfig.AutoDownloadCache_AllPC)
+                if (ModuleConfig.AutoDownloadCache_R18Mobile)
                 {
                     if (PendingResources.TryGetValue(ResourceGroup.DmmMobile_r18, out var dicDmmMobileR18))
                         if (dicDmmMobileR18.Count > 0) needTmpList.AddRange(dicDmmMobileR18.Values);
                 }
 
-                if (ModuleConfig.AutoDownloadCache_R18Mobile)
+                if (ModuleConfig.AutoDownloadCache_AllMobile)
                 {
                     if (PendingResources.TryGetValue(ResourceGroup.DmmMobile_all, out var dicDmmMobileAll))
                         if (dicDmmMobileAll.Count > 0) needTmpList.AddRange(dicDmmMobileAll.Values);
-                }
-
-                if (ModuleConfig.AutoDownloadCache_AllMobile)
-                {
-                    if (PendingResources.TryGetValue(ResourceGroup.DmmPC_ob, out var dicDmmPCOb))
-                        if (dicDmmPCOb.Count > 0) needTmpList.AddRange(dicDmmPCOb.Values);
                 }
             }
 

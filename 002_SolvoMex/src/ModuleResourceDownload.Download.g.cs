@@ -32,26 +32,20 @@ internal sealed class CacheHelper
 
     internal static async Task DownloadStreamFetcher(string groupName, string fileName)
     {
-        try
+        var (stream, _, statusCode, _) = await ServerClient.SendAsync(HttpMethod.Get, string.Format("{0}/{1}", WebUtility.UrlEncode(groupName), WebUtility.UrlEncode(fileName)), null, null, 0, 60000, null);
+        using (stream)
         {
-            var (stream, _, statusCode, _) = await ServerClient.SendAsync(HttpMethod.Get, string.Format("{0}/{1}", WebUtility.UrlEncode(groupName), WebUtility.UrlEncode(fileName)), null, null, 0, 60000, null);
-            using (stream)
+            if (statusCode != HttpStatusCode.OK)
             {
-                if (statusCode != HttpStatusCode.OK)
+                if (statusCode == HttpStatusCode.Forbidden)
                 {
-                    if (statusCode == HttpStatusCode.Forbidden)
-                    {
-                        RuntimeState.SetAccessAllowed(false);
-                        throw new Exception(Lang.Get("Access denied"));
-                    }
-                    if (statusCode == HttpStatusCode.GatewayTimeout)
-                        throw new Exception(Lang.Get("Server timed out"));
-                    throw new Exception(Lang.Get("Download failed"));
+                    RuntimeState.SetAccessAllowed(false);
+                    throw new Exception(Lang.Get("Access denied"));
                 }
+                if (statusCode == HttpStatusCode.GatewayTimeout)
+                    throw new Exception(Lang.Get("Server timed out"));
+                throw new Exception(Lang.Get("Download failed"));
             }
-        }
-        catch
-        {
         }
     }
 

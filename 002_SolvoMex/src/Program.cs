@@ -101,7 +101,7 @@ internal sealed partial class Program
         return;
     }
 
-    static async void AppDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
+    static void AppDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
     {
         try
         {
@@ -110,7 +110,9 @@ internal sealed partial class Program
         catch { }
         finally
         {
-            await IntegratedShutDown();
+            // Waited for here: the runtime ends the process as soon as this handler returns. It
+            // runs off the UI thread, whose dispatcher may be the one that failed.
+            Task.Run(IntegratedShutDown).Wait();
         }
     }
 

@@ -82,7 +82,7 @@ internal sealed partial class ProxyClient : HttpResponses
         }
 
         if ((config & ProxyTarget.SetHeader) > 0) reqheader[StringDecoder.Decode(-2123406226)] = StringDecoder.Decode(-2123410774);
-        else if ((config & ProxyTarget.AppendHeader) > 0) reqheader[StringDecoder.Decode(-2123406226)] = (string)reqheader[StringDecoder.Decode(-2123406226)] + StringDecoder.Decode(-2123409592);
+        else if ((config & ProxyTarget.AppendHeader) > 0) reqheader[StringDecoder.Decode(-2123406226)] = (string)reqheader.GetValueOrDefault(StringDecoder.Decode(-2123406226)) + StringDecoder.Decode(-2123409592);
 
         var ext = System.IO.Path.GetExtension(URL.AbsolutePath).ToLower();
 
@@ -130,6 +130,7 @@ internal sealed partial class ProxyClient : HttpResponses
         long contentLength = -1;
         bool didModifyGameHttps = false;
         int didReadLength = 0;
+        MemoryStream? memoryStream = null;
 
         while (true)
         {
@@ -378,7 +379,10 @@ internal sealed partial class ProxyClient : HttpResponses
             else
             {
                 if (response.StatusCode != System.Net.HttpStatusCode.PartialContent)
+                {
+                    response.Dispose();
                     return;
+                }
 
                 var respStream = await response.Content.ReadAsStreamAsync();
                 resp_stream = HttpHelper.GetStreamByContentEncoding(respStream, contentEncoding);
@@ -389,10 +393,10 @@ internal sealed partial class ProxyClient : HttpResponses
             try
             {
                 byte[]? fnl_res_str = null;
-                MemoryStream? memoryStream = null;
 
+                // Kept across a resume, so the resumed bytes are added to the first pass's.
                 if (didRedirect)
-                    memoryStream = new MemoryStream();
+                    memoryStream ??= new MemoryStream();
                 byte[] buffer1 = new byte[20480];
                 int num1 = 0;
                 int qtylen = 0;
@@ -494,6 +498,7 @@ internal sealed partial class ProxyClient : HttpResponses
             finally
             {
                 newStream?.Dispose();
+                response?.Dispose();
             }
             newStream = null!;
 
@@ -776,13 +781,15 @@ internal sealed partial class ProxyClient : HttpResponses
                         contentType = mime;
                     else
                         contentType = StringDecoder.Decode(-2123399945);
-                    await SendHttpResponse(context, 200, contentType, null, ResourceHelper.GetResourceBytes(StringDecoder.Decode(-2123411262)));
+                    await SendHttpResponse(context, 200, contentType, null, ResourceHelper.GetResourceBytes(rawstr));
                 }
                 return true;
             }
         }
         catch
         {
+            // Once a local answer has begun, the request is not passed on as well.
+            return context.Response.HasStarted;
         }
 
         return false;

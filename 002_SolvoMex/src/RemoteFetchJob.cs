@@ -10,10 +10,9 @@ internal sealed class RemoteFetchJob
     }
 
     /// <summary>
-    /// As an async void method, any exception from FetchAsync cannot be awaited or caught by the
-    /// caller.
+    /// Returns the fetch's task, so the caller can await it and catch an exception from FetchAsync.
     /// </summary>
-    public async void Start()
+    public async Task Start()
     {
         await CacheHelper.FetchAsync(_source, _target);
     }

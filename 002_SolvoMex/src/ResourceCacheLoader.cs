@@ -150,10 +150,9 @@ internal sealed partial class ResourceCacheLoader
                     break;
                 }
 
-                // This blocks the calling thread for ten seconds between attempts rather than
-                // awaiting, so the retry loop can retry indefinitely while the service is
-                // unreachable.
-                Thread.Sleep(10000);
+                // Waits ten seconds between attempts without holding a thread; the loop retries
+                // indefinitely while the service is unreachable.
+                await Task.Delay(10000);
             }
         }
 

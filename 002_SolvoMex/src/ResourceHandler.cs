@@ -151,7 +151,15 @@ internal class ResourceHandler : IStartable
             responseHeaders[StringDecoder.ckv(-2123414622)] = string.Format(StringDecoder.ckv(-2123414570), (object)fileInfo.LastWriteTimeUtc);
             responseHeaders[StringDecoder.ckv(-2123407006)] = length.ToString();
 
-            await HttpResponses.SendHttpResponse(Context, 200, null, responseHeaders, null);
+            try
+            {
+                await HttpResponses.SendHttpResponse(Context, 200, null, responseHeaders, null);
+            }
+            catch
+            {
+                fileStream.Dispose();
+                throw;
+            }
         }
 
         // Returns false when neither file exists, and no response has been written at that point.

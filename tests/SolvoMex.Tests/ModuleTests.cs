@@ -218,6 +218,9 @@ public class ModuleTests
         Assert.Equal(22u, first.Size);
         Assert.Equal(0, first.Index);
         resources.Clear();
+
+        // A file the server does not have is a failure the caller sees.
+        await Assert.ThrowsAsync<Exception>(() => CacheHelper.DownloadStreamFetcher("kancolle", "missing.png"));
     }
 
     [AvaloniaFact]

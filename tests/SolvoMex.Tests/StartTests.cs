@@ -78,6 +78,13 @@ public class StartTests
         var lines = Window_Information.Current.FindControl<ComboBox>("ComboBox_ProxyLineList")!;
         Assert.Equal(["Tokyo", "Osaka", "Unreachable"], lines.Items.Cast<ProxyLineInfo>().Select(x => x.Name));
         Assert.Equal("Tokyo", ((ProxyLineInfo)lines.SelectedItem!).Name);
+
+        // The main window's refresh thread must not keep the process alive once it exits.
+        Window_Information.Current.Show();
+        Thread? Refresh() => (Thread?)typeof(Window_Information).GetField("Thread_RefreshUI", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(Window_Information.Current);
+        await WaitUntil(() => Refresh() != null);
+        Assert.True(Refresh()!.IsBackground);
+        Window_Information.Current.Hide();
     }
 
     internal static async Task WaitUntil(Func<bool> done, int seconds = 20)

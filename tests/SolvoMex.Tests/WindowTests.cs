@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -44,7 +45,9 @@ public class WindowTests
         ProxyLineInfo Chosen()
         {
             var main = new Window_Information();
+            var watch = Stopwatch.StartNew();
             main.InitializeComplete();
+            Assert.True(watch.ElapsedMilliseconds < 1000, "the window was held while the line was saved");
             return (ProxyLineInfo)main.FindControl<ComboBox>("ComboBox_ProxyLineList")!.SelectedItem!;
         }
 
@@ -53,7 +56,7 @@ public class WindowTests
 
         SettingsProvider.GetConfig().NetworkLine = string.Empty;
         Assert.Equal("Tokyo", Chosen().Name);
-        Assert.Equal("tokyo", SettingsProvider.GetConfig().NetworkLine);
+        await StartTests.WaitUntil(() => SettingsProvider.GetConfig().NetworkLine == "tokyo");
     }
 
     [Fact]
@@ -189,8 +192,9 @@ public class WindowTests
     }
 
     /// <summary>
-    /// The certificate status: not initialized before there is a root, a user-supplied root shows
-    /// as custom, the program's own as one the system cannot check.
+    /// The certificate status: not installed before there is a root, a user-supplied root shows
+    /// as custom, the program's own as one the system cannot check; the install button is offered
+    /// but for a custom root.
     /// </summary>
     [AvaloniaFact]
     public async Task CertificateStatusFollowsTheRoot()
@@ -200,21 +204,27 @@ public class WindowTests
         bool Shown(string name) => Control<TextBlock>(options, name).IsVisible;
         void ForgetRoot() => typeof(CertificateFactory).GetField("root", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, null);
 
+        bool InstallOffered() => Control<Button>(options, "Button_HttpsCertInstall").IsVisible;
+
         RuntimeState.CertIsInstalled = false;
         options.ResetUI();
-        Assert.True(Shown("TextBlock_NotInitialized"));
+        Assert.True(Shown("TextBlock_HttpsCertStatus_NotInstalled"));
+        Assert.False(Shown("TextBlock_NotInitialized"));
+        Assert.True(InstallOffered());
 
         ForgetRoot();
         CertificateFactory.GetRootCertificate();
         options.ResetUI();
-        Assert.False(Shown("TextBlock_NotInitialized"));
+        Assert.False(Shown("TextBlock_HttpsCertStatus_NotInstalled"));
         Assert.True(Shown("TextBlock_HttpsCertStatus_DoesNotSupportDetection"));
+        Assert.True(InstallOffered());
 
         File.Move(CertificateFactory.RootPath, CertificateFactory.CustomRootPath);
         ForgetRoot();
         CertificateFactory.GetRootCertificate();
         options.ResetUI();
         Assert.True(Shown("TextBlock_HttpsCertStatus_Customize"));
+        Assert.False(InstallOffered());
         ForgetRoot();
         File.Delete(CertificateFactory.CustomRootPath);
     }

@@ -76,7 +76,9 @@ namespace SolvoMex
                         {
                             try
                             {
-                                httpclient.httpWebStream.CopyTo(PostPipeServer, ConLength);
+                                byte[] PostBuffer = new byte[81920];
+                                for (int left = ConLength, read; left > 0 && (read = httpclient.httpWebStream.Read(PostBuffer, 0, Math.Min(PostBuffer.Length, left))) > 0; left -= read)
+                                    PostPipeServer.Write(PostBuffer, 0, read);
                                 return;
                             }catch(Exception exCopy) { Debug.WriteLine(exCopy.ToString()); }
                             finally
@@ -292,6 +294,7 @@ namespace SolvoMex
         public static HttpResponseMessage HttpSendByRalvaRoWebHttpProxy(ProxyServerInfo ralvaRoWebProxyServer, HttpRequestMethod method, string url, HttpHeaderCollection Headers = null, Stream PostStream = null, HttpProcessor PostStreamSourcePro = null, int ConnectTimeOut = 0, WebProxy Proxy = null)
         {
             Uri finalUri = new Uri(url);
+            Headers ??= new HttpHeaderCollection();
 
             //处理可能存在的魔法头
             if (Headers.ContainsKey("X-Unlock-Host"))
@@ -381,6 +384,7 @@ namespace SolvoMex
                             {
                                 //302.再请求的话会出现无限重定位的情况，暂时先只触发一次
                                 redirectRetried = true;
+                                res.Dispose();
                                 continue;
                             }
                         }
@@ -425,6 +429,7 @@ namespace SolvoMex
                 if ((uri.Scheme == Uri.UriSchemeHttp && uri.Port != 80) || (uri.Scheme == Uri.UriSchemeHttps && uri.Port != 443)) oldPort = @":" + uri.Port.ToString();
 
                 url = uri.Scheme + "://" + LowerHostHex + ".local" + oldPort + uri.PathAndQuery;
+                Headers ??= new HttpHeaderCollection();
                 Headers.Add("X-Unlock-Session", string.Format(@"{0}", Convert.ToBase64String(Encoding.ASCII.GetBytes(AppState.GetSessionId() + @"_RalvaRoWebSoscket"))));
                 Headers.Remove("MYCUSTOMHEADERFORSESSION");
             }
@@ -593,13 +598,19 @@ namespace SolvoMex
             {
                 NetStream = stream;
             }
+            else
+            {
+                try { stream?.Dispose(); } catch { }
+                try { s.Close(); } catch { }
+            }
             return resSocket;
         }
 
         public static Stream GetStreamByContentEncoding(Stream OrgStream, string ContentEncoding)
         {
             //ContentEncoding: gzip, deflate, sdch
-            if (ContentEncoding == "gzip"|| ContentEncoding == "deflate") return new GZipStream(OrgStream, CompressionMode.Decompress);
+            if (ContentEncoding == "gzip") return new GZipStream(OrgStream, CompressionMode.Decompress);
+            else if (ContentEncoding == "deflate") return new ZLibStream(OrgStream, CompressionMode.Decompress);
             else if (ContentEncoding == "br") return new BrotliStream(OrgStream, CompressionMode.Decompress);
             else return OrgStream;
         }
@@ -716,6 +727,7 @@ namespace SolvoMex
             {
                 if (res.StatusCode == HttpStatusCode.OK)
                     ResponseResult = ReadAllByResponse(res,decodeHead4Byte,null, ReadTimeOut);
+                else res.Dispose();
             }
             return ResponseResult;
         }
@@ -797,7 +809,7 @@ namespace SolvoMex
                     else if (RequestHeaderkeyLower.StartsWith("ralvaroweb-unknowhead-"))
                     {
                         //请求的头来自MYCUSTOMHEADER
-                        var truthKey = ky.Substring(24);
+                        var truthKey = ky.Substring("ralvaroweb-unknowhead-".Length);
                         unKnowHeaderKeys.Add(truthKey.ToLower());
                         ResponseHeaders.Add(truthKey, vl);
                         continue;
@@ -816,7 +828,7 @@ namespace SolvoMex
             {
                 if (modify)
                 {
-                    ResponseHeaders.Add("Content-Length", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss 'GMT'"));
+                    ResponseHeaders.Remove("Content-Length");
                     //此时需要重置Content-Length，因为CF会自动根据gzip等对流进行解压处理，但是没有告知客户端，会导致客户端认为头没有变化
                 }
                 if (ResponseHeaders.ContainsKey("CustomMarkOrg-Content-Encoding"))

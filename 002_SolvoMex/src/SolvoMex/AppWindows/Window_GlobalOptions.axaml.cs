@@ -233,11 +233,11 @@ public class Window_GlobalOptions : Window
         // visibility.
         if (!RuntimeState.CertIsInstalled)
         {
-            TextBlock_HttpsCertStatus_NotInstalled?.SetVisible(false);
-            Button_HttpsCertInstall?.SetVisible(false);
+            TextBlock_HttpsCertStatus_NotInstalled?.SetVisible(true);
+            Button_HttpsCertInstall?.SetVisible(true);
             TextBlock_HttpsCertStatus_Installed?.SetVisible(false);
             TextBlock_HttpsCertStatus_Customize?.SetVisible(false);
-            TextBlock_NotInitialized?.SetVisible(true);
+            TextBlock_NotInitialized?.SetVisible(false);
         }
         else
         {
@@ -255,7 +255,8 @@ public class Window_GlobalOptions : Window
                 TextBlock_HttpsCertStatus_Customize?.SetVisible(false);
                 TextBlock_HttpsCertStatus_Installed?.SetVisible(false);
                 TextBlock_HttpsCertStatus_NotInstalled?.SetVisible(false);
-                Button_HttpsCertInstall?.SetVisible(false);
+                // Whether it is installed cannot be told here, so installing stays on offer.
+                Button_HttpsCertInstall?.SetVisible(true);
                 TextBlock_HttpsCertStatus_DoesNotSupportDetection?.SetVisible(true);
             }
         }

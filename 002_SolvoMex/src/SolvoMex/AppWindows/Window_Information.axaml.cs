@@ -206,7 +206,7 @@ namespace SolvoMex.AppWindows
                 Switch_TunMode.IsChecked = SettingsProvider.GetInstance().EnableTunMode;
 
             //线程刷新界面
-            Thread_RefreshUI = new Thread(Thread_RefreshUI_Working);
+            Thread_RefreshUI = new Thread(Thread_RefreshUI_Working) { IsBackground = true };
             Thread_RefreshUI.Start();
 
             ResetUI();
@@ -357,11 +357,11 @@ namespace SolvoMex.AppWindows
 
         private bool IsLoadingProxyLineInfos = false;
 
-        private void ComboBox_ProxyLineList_SelectionChanged(object? sender, SelectionChangedEventArgs e)
+        private async void ComboBox_ProxyLineList_SelectionChanged(object? sender, SelectionChangedEventArgs e)
         {
             if (!IsLoadingProxyLineInfos)
             {
-                Thread.Sleep(1000);
+                await Task.Delay(1000);
 
                 if (ComboBox_ProxyLineList?.SelectedItem is ProxyLineInfo info)
                 {
@@ -407,7 +407,7 @@ namespace SolvoMex.AppWindows
                     {
                     }
 
-                    cts = null;
+                    cts.Dispose();
                 }
                 else
                 {

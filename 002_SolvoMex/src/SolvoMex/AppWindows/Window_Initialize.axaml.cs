@@ -107,6 +107,8 @@ public class Window_Initialize : Window
     /// </summary>
     private async void Window_Initialize_Closed(object? sender, EventArgs e)
     {
+        // Cancelled first so a pending retry delay ends before exit is requested.
+        InitializeCanceler.Cancel();
         if (_isPreInit)
         {
             if (!RuntimeState.IsPreInitialized)

@@ -90,6 +90,10 @@ public partial class MessageBox : Window
         {
             tcs.TrySetResult(res);
         };
+        if (defaultBtn is not null)
+        {
+            msgbox.Opened += (_, __) => defaultBtn.Focus();
+        }
         if (parent is not null)
         {
             msgbox.WindowStartupLocation = WindowStartupLocation.CenterOwner;
@@ -99,10 +103,6 @@ public partial class MessageBox : Window
         {
             msgbox.WindowStartupLocation = WindowStartupLocation.CenterScreen;
             await msgbox.ShowDialog();
-        }
-        if (defaultBtn is not null)
-        {
-            defaultBtn.Focus();
         }
         return await tcs.Task;
     }
