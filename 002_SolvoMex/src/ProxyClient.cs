@@ -501,11 +501,6 @@ internal sealed partial class ProxyClient : HttpResponses
                 response?.Dispose();
             }
             newStream = null!;
-
-            if (response != null)
-            {
-                try { response.Dispose(); } catch { }
-            }
             break;
         }
     }

@@ -17,7 +17,6 @@ namespace SolvoMex.AppWindows;
 [Serializable]
 public class Window_Initialize : Window
 {
-    private Thread? InitializeThread = null;
     private readonly CancellationTokenSource InitializeCanceler = new();
     public bool InitializeFail = false;
     private readonly bool _isPreInit = false;
@@ -126,11 +125,6 @@ public class Window_Initialize : Window
 
         StatusCheckTimer?.Stop();
         StatusCheckTimer = null;
-        if (InitializeThread != null)
-        {
-            InitializeCanceler.Cancel();
-            InitializeThread = null;
-        }
     }
 
     private async void Button_Cancel_Click(object? sender, RoutedEventArgs e)
