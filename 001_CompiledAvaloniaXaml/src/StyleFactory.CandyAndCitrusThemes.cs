@@ -39,7 +39,7 @@ namespace CompiledAvaloniaXaml {
         private static void AddStyleInclude(XamlIlContext.Context<Styles> context, Styles styles, string source) {
             StyleInclude include = new StyleInclude(context);
             context.PushParent(include);
-            include.Source = (Uri)new AvaloniaUriTypeConverter().ConvertFrom(context, CultureInfo.InvariantCulture, (object)source);
+            include.Source = (Uri)new AvaloniaUriTypeConverter().ConvertFrom(context, CultureInfo.InvariantCulture, source);
             context.PopParent();
             styles.Add(include);
         }

@@ -18,12 +18,12 @@ namespace CompiledAvaloniaXaml
         /// </summary>
         public static void PopulateCandyPalette(global::System.IServiceProvider serviceProvider, global::Avalonia.Styling.Style style)
         {
-            var context = new XamlIlContext.Context<Style>(serviceProvider, new object[] { RootServiceHolder.Singleton }, "avares://Citrus.Avalonia/Palette/CandyPalette.xaml");
+            var context = new XamlIlContext.Context<Style>(serviceProvider, new object[] { CandyPaletteBindings.Singleton }, "avares://Citrus.Avalonia/Palette/CandyPalette.xaml");
             context.RootObject = style;
             context.IntermediateRoot = style;
             context.PushParent(style);
 
-            var resources = (IDictionary<object, object>)style.Resources;
+            IDictionary<object, object> resources = style.Resources;
 
             void AddColor(string key, string value)
             {
@@ -44,9 +44,9 @@ namespace CompiledAvaloniaXaml
                 // The target property is set only for the ProvideValue call and cleared straight
                 // after, so later lookups through the context see no stale target.
                 context.ProvideTargetProperty = SolidColorBrush.ColorProperty;
-                IBinding binding = extension.ProvideValue((IServiceProvider)context);
+                IBinding binding = extension.ProvideValue(context);
                 context.ProvideTargetProperty = null;
-                AvaloniaObjectExtensions.Bind(brush, (AvaloniaProperty)SolidColorBrush.ColorProperty, binding, null);
+                AvaloniaObjectExtensions.Bind(brush, SolidColorBrush.ColorProperty, binding, null);
                 context.PopParent();
                 resources.Add(key, brush);
             }

@@ -9,11 +9,11 @@ namespace CompiledAvaloniaXaml {
     
     internal partial class StyleFactory {
         
-        public static void Populate(IServiceProvider serviceProvider, Style style) {
+        public static void PopulateCitrusPalette(IServiceProvider serviceProvider, Style style) {
             // The singleton passed here is one of the parent services the resource lookups can
             // see. The URI identifies this palette as the base location for resolving resources.
             XamlIlContext.Context<Style> context = new XamlIlContext.Context<Style>(serviceProvider, new object[] {
-                        ((object)(StyleFactory.SharedInstances.Singleton))}, "avares://Citrus.Avalonia/Palette/CitrusPalette.xaml");
+                        CitrusPaletteBindings.Singleton }, "avares://Citrus.Avalonia/Palette/CitrusPalette.xaml");
             context.RootObject = style;
             context.IntermediateRoot = style;
             context.PushParent(style);
@@ -104,8 +104,8 @@ namespace CompiledAvaloniaXaml {
         }
 
         /// <summary>
-        /// Adds one entry under key. The same duplicate-key rule applies, so calling Populate twice
-        /// on the same style throws on the first repeated name.
+        /// Adds one entry under key. The same duplicate-key rule applies, so calling
+        /// PopulateCitrusPalette twice on the same style throws on the first repeated name.
         /// </summary>
         private static void AddPaletteResource(Style style, string key, object value) {
             style.Resources.Add(key, value);
@@ -120,14 +120,14 @@ namespace CompiledAvaloniaXaml {
         private static void AddPaletteBrush(XamlIlContext.Context<Style> context, Style style, string key, string colorKey) {
             SolidColorBrush brush = new SolidColorBrush();
             context.PushParent(brush);
-            DynamicResourceExtension extension = new DynamicResourceExtension((object)colorKey);
+            DynamicResourceExtension extension = new DynamicResourceExtension(colorKey);
             // The extension reads the target property from the context to know what it is
             // resolving for. The property is cleared right after so a later ProvideValue call does
             // not reuse it.
             context.ProvideTargetProperty = SolidColorBrush.ColorProperty;
-            IBinding binding = extension.ProvideValue((IServiceProvider)context);
+            IBinding binding = extension.ProvideValue(context);
             context.ProvideTargetProperty = null;
-            AvaloniaObjectExtensions.Bind((IAvaloniaObject)brush, (AvaloniaProperty)SolidColorBrush.ColorProperty, binding, null);
+            AvaloniaObjectExtensions.Bind(brush, SolidColorBrush.ColorProperty, binding, null);
             context.PopParent();
             // Resources.Add throws on a duplicate key, so each brush name may be registered only
             // once per style.

@@ -9,14 +9,14 @@ using System.Collections.Generic;
 namespace CompiledAvaloniaXaml
 {
     partial class StyleFactory {
-        public static void Populate2(IServiceProvider sp, Avalonia.Styling.Style rootInstance)
+        public static void PopulateMagmaPalette(IServiceProvider sp, Avalonia.Styling.Style rootInstance)
         {
-            var context = new XamlIlContext.Context<Avalonia.Styling.Style>(sp, new object[]{ NamespaceInfoProvider.Singleton }, "avares://Citrus.Avalonia/Palette/MagmaPalette.xaml");
+            var context = new XamlIlContext.Context<Avalonia.Styling.Style>(sp, new object[]{ MagmaPaletteBindings.Singleton }, "avares://Citrus.Avalonia/Palette/MagmaPalette.xaml");
             context.RootObject = rootInstance;
             context.IntermediateRoot = rootInstance;
             var instance = rootInstance;
             context.PushParent(instance);
-            var resources = (IDictionary<object, object>)instance.Resources;
+            IDictionary<object, object> resources = instance.Resources;
 
             // Keys are added with Add, so adding a key twice throws; each colour and brush name
             // must stay unique in this dictionary.

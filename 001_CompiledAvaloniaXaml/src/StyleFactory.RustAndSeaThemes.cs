@@ -4,10 +4,10 @@ namespace CompiledAvaloniaXaml
 {
     partial class StyleFactory
     {
-        public static global::Avalonia.Styling.Style CreateStyle4(global::System.IServiceProvider prov)
+        public static global::Avalonia.Styling.Style CreateSeaPalette(global::System.IServiceProvider prov)
         {
             var obj = new global::Avalonia.Styling.Style();
-            PopulateStyle(prov, obj);
+            PopulateSeaPalette(prov, obj);
             return obj;
         }
         public static void PopulateRustStyles(global::System.IServiceProvider prov, global::Avalonia.Styling.Styles obj0)

@@ -14,16 +14,16 @@ namespace CompiledAvaloniaXaml
         /// Fills the style's resources with the rust palette's colours, brushes and sizes,
         /// resolving each brush's colour dynamically through the given service provider.
         /// </summary>
-        public static void PopulatePalette(global::System.IServiceProvider serviceProvider, global::Avalonia.Styling.Style obj)
+        public static void PopulateRustPalette(global::System.IServiceProvider serviceProvider, global::Avalonia.Styling.Style obj)
         {
-            var context = new XamlIlContext.Context<Avalonia.Styling.Style>(serviceProvider, new object[] { StyleSingletons.Singleton }, "avares://Citrus.Avalonia/Palette/RustPalette.xaml");
+            var context = new XamlIlContext.Context<Avalonia.Styling.Style>(serviceProvider, new object[] { RustPaletteBindings.Singleton }, "avares://Citrus.Avalonia/Palette/RustPalette.xaml");
             context.RootObject = obj;
             context.IntermediateRoot = obj;
             context.PushParent(obj);
 
             // Keys are added with Add, which throws on a duplicate, so every key in this palette
             // must be unique.
-            var resources = (IDictionary<object, object>)obj.Resources;
+            IDictionary<object, object> resources = obj.Resources;
 
             void AddColor(string key, string value)
             {

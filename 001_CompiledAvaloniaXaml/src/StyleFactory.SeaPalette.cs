@@ -10,15 +10,15 @@ namespace CompiledAvaloniaXaml
 {
     internal partial class StyleFactory
     {
-        public static void PopulateStyle(System.IServiceProvider serviceProvider, Style style)
+        public static void PopulateSeaPalette(System.IServiceProvider serviceProvider, Style style)
         {
-            XamlIlContext.Context<Style> context = new XamlIlContext.Context<Style>(serviceProvider, new object[] { RootServiceProvider.Singleton }, "avares://Citrus.Avalonia/Palette/SeaPalette.xaml");
+            XamlIlContext.Context<Style> context = new XamlIlContext.Context<Style>(serviceProvider, new object[] { SeaPaletteBindings.Singleton }, "avares://Citrus.Avalonia/Palette/SeaPalette.xaml");
             context.RootObject       = style;
             context.IntermediateRoot = style;
             context.PushParent(style);
 
             // Add throws on a duplicate key, so every resource name in this method must be unique.
-            IDictionary<object, object> resources = (IDictionary<object, object>) style.Resources;
+            IDictionary<object, object> resources = style.Resources;
 
             resources.Add("ThemeAccentColor", Color.Parse("#0063bb"));
             resources.Add("ThemeAccentColor2", Color.Parse("#003f8e"));
@@ -108,13 +108,13 @@ namespace CompiledAvaloniaXaml
             // The brush is pushed as the current parent while the dynamic resource is resolved,
             // and popped again before returning so the parent stack stays balanced.
             context.PushParent(brush);
-            DynamicResourceExtension extension = new DynamicResourceExtension((object) colorKey);
+            DynamicResourceExtension extension = new DynamicResourceExtension(colorKey);
             // ProvideValue reads the target property from the context, so it must be set before
             // the call and cleared afterwards so later providers do not see a stale target.
             context.ProvideTargetProperty = SolidColorBrush.ColorProperty;
-            IBinding binding = extension.ProvideValue((System.IServiceProvider) context);
+            IBinding binding = extension.ProvideValue(context);
             context.ProvideTargetProperty = null;
-            AvaloniaObjectExtensions.Bind((IAvaloniaObject) brush, (AvaloniaProperty) SolidColorBrush.ColorProperty, binding, null);
+            AvaloniaObjectExtensions.Bind(brush, SolidColorBrush.ColorProperty, binding, null);
             context.PopParent();
             return brush;
         }

@@ -22,7 +22,7 @@ namespace CompiledAvaloniaXaml
 #pragma warning disable 618
             // Every PushParent below is matched by a PopParent, so the parent stack is back to
             // styles before the final pop.
-            var context = new XamlIlContext.Context<Styles>(serviceProvider, new object[] { (object)SharedServices.Singleton }, "avares://Citrus.Avalonia/Theme/TextBoxStyles.xaml");
+            var context = new XamlIlContext.Context<Styles>(serviceProvider, new object[] { TextBoxStyleBindings.Singleton }, "avares://Citrus.Avalonia/Theme/TextBoxStyles.xaml");
             context.RootObject = styles;
             context.IntermediateRoot = styles;
             context.PushParent(styles);
@@ -156,11 +156,11 @@ namespace CompiledAvaloniaXaml
             var setter = new Setter();
             context.PushParent(setter);
             setter.Property = property;
-            var extension = new DynamicResourceExtension((object)resourceKey);
+            var extension = new DynamicResourceExtension(resourceKey);
             // ProvideTargetProperty must be set only for the ProvideValue call and cleared right
             // after, so that later markup extensions on this context do not see a stale target.
             context.ProvideTargetProperty = "Value";
-            IBinding binding = extension.ProvideValue((IServiceProvider)context);
+            IBinding binding = extension.ProvideValue(context);
             context.ProvideTargetProperty = null;
             setter.Value = binding;
             context.PopParent();

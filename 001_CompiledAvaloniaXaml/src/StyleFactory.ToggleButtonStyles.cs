@@ -8,7 +8,7 @@ namespace CompiledAvaloniaXaml
         /// matching styles set the same property, the one added later wins. That is how the Primary
         /// styles below override the plain ones.
         /// </summary>
-        public static void PopulateStyles2(global::System.IServiceProvider serviceProvider, global::Avalonia.Styling.Styles styles)
+        public static void PopulateToggleButtonStyles(global::System.IServiceProvider serviceProvider, global::Avalonia.Styling.Styles styles)
         {
             // ToggleButton
             global::Avalonia.Styling.Style style = new global::Avalonia.Styling.Style()
@@ -245,11 +245,11 @@ namespace CompiledAvaloniaXaml
             styles.Add(style);
         }
 
-        public static global::Avalonia.Styling.Styles CreateStyles2(global::System.IServiceProvider serviceProvider)
+        public static global::Avalonia.Styling.Styles CreateToggleButtonStyles(global::System.IServiceProvider serviceProvider)
         {
             // A new collection is built on every call, so callers never share style instances.
             global::Avalonia.Styling.Styles styles = new global::Avalonia.Styling.Styles();
-            PopulateStyles2(serviceProvider, styles);
+            PopulateToggleButtonStyles(serviceProvider, styles);
             return styles;
         }
     }

@@ -5,19 +5,19 @@ namespace CompiledAvaloniaXaml
     [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
     partial class StyleFactory
     {
-        public static void PopulateStyles3(global::System.IServiceProvider serviceProvider, global::Avalonia.Styling.Styles styles) {
+        public static void PopulateTreeViewStyles(global::System.IServiceProvider serviceProvider, global::Avalonia.Styling.Styles styles) {
             // The context carries the theme file's resource URI and the root service provider,
             // which markup extensions use when resolving values.
-            var context = new global::XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] { RootServiceProvider2.Singleton }, "avares://Citrus.Avalonia/Theme/TreeViewStyles.xaml");
+            var context = new global::XamlIlContext.Context<global::Avalonia.Styling.Styles>(serviceProvider, new object[] { TreeViewStyleBindings.Singleton }, "avares://Citrus.Avalonia/Theme/TreeViewStyles.xaml");
             context.RootObject = styles;
             context.IntermediateRoot = styles;
             context.PushParent(styles);
             // Both margin and padding are set to zero on all four sides, so items sit flush
             // against the tree's edge.
-            styles.Add(new global::Avalonia.Styling.Style {Selector = global::Avalonia.Styling.Selectors.OfType(null, typeof(global::Avalonia.Controls.TreeView)), Setters = {new global::Avalonia.Styling.Setter {Property = global::Avalonia.Layout.Layoutable.MarginProperty, Value = global::Avalonia.Thickness.Parse((string)"0")}, new global::Avalonia.Styling.Setter{Property = global::Avalonia.Controls.Primitives.TemplatedControl.PaddingProperty, Value = global::Avalonia.Thickness.Parse((string)"0")}}});
+            styles.Add(new global::Avalonia.Styling.Style {Selector = global::Avalonia.Styling.Selectors.OfType(null, typeof(global::Avalonia.Controls.TreeView)), Setters = {new global::Avalonia.Styling.Setter {Property = global::Avalonia.Layout.Layoutable.MarginProperty, Value = global::Avalonia.Thickness.Parse("0")}, new global::Avalonia.Styling.Setter{Property = global::Avalonia.Controls.Primitives.TemplatedControl.PaddingProperty, Value = global::Avalonia.Thickness.Parse("0")}}});
             // The single value "5" parses to a uniform Thickness of 5 on left, top, right and
             // bottom.
-            styles.Add(new global::Avalonia.Styling.Style {Selector = global::Avalonia.Styling.Selectors.OfType(null, typeof(global::Avalonia.Controls.TreeViewItem)), Setters = {new global::Avalonia.Styling.Setter {Property = global::Avalonia.Controls.Primitives.TemplatedControl.PaddingProperty, Value = global::Avalonia.Thickness.Parse((string)"5")}}});
+            styles.Add(new global::Avalonia.Styling.Style {Selector = global::Avalonia.Styling.Selectors.OfType(null, typeof(global::Avalonia.Controls.TreeViewItem)), Setters = {new global::Avalonia.Styling.Setter {Property = global::Avalonia.Controls.Primitives.TemplatedControl.PaddingProperty, Value = global::Avalonia.Thickness.Parse("5")}}});
 
             // Unlike the two styles above, this one is built step by step. Its value comes from a
             // dynamic resource extension, which needs the parent stack and target property set on
@@ -171,9 +171,9 @@ namespace CompiledAvaloniaXaml
         /// <summary>
         /// Each call returns a new Styles collection, so callers never share style instances.
         /// </summary>
-        public static global::Avalonia.Styling.Styles CreateStyles3(global::System.IServiceProvider serviceProvider) {
+        public static global::Avalonia.Styling.Styles CreateTreeViewStyles(global::System.IServiceProvider serviceProvider) {
             var styles = new global::Avalonia.Styling.Styles();
-            PopulateStyles3(serviceProvider, styles);
+            PopulateTreeViewStyles(serviceProvider, styles);
             return styles;
         }
         /// <summary>

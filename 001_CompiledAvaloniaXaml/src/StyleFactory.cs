@@ -35,7 +35,7 @@ namespace CompiledAvaloniaXaml
         /// <summary>
         /// serviceProvider is not used here.
         /// </summary>
-        public static void PopulateStyles(global::System.IServiceProvider serviceProvider, global::Avalonia.Styling.Styles styles)
+        public static void PopulateMagmaTheme(global::System.IServiceProvider serviceProvider, global::Avalonia.Styling.Styles styles)
         {
             // Appends to the given collection without clearing it, so existing styles stay ahead
             // of these.
@@ -50,11 +50,11 @@ namespace CompiledAvaloniaXaml
             }
         }
 
-        public static global::Avalonia.Styling.Styles CreateStyles(global::System.IServiceProvider serviceProvider)
+        public static global::Avalonia.Styling.Styles CreateMagmaTheme(global::System.IServiceProvider serviceProvider)
         {
             global::Avalonia.Styling.Styles styles;
             // Returns a fresh collection holding only this theme.
-            PopulateStyles(serviceProvider, styles = new global::Avalonia.Styling.Styles());
+            PopulateMagmaTheme(serviceProvider, styles = new global::Avalonia.Styling.Styles());
             return styles;
         }
     }
