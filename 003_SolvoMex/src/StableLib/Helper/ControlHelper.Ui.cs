@@ -5,13 +5,6 @@ using Avalonia.Media;
 
 public static partial class ControlHelper
 {
-#if !DEBUG
-    public static bool IsDesignMode(Control control)
-    {
-        return Design.IsDesignMode;
-    }
-#endif
-
     /// <summary>
     /// Returns the visibility it set, so a call can pass it on to another control.
     /// </summary>

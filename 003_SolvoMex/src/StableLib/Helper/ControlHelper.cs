@@ -11,7 +11,6 @@ using System.Collections.Concurrent;
 using System.Text.Json;
 public static partial class ControlHelper
 {
-#if DEBUG
     /// <summary>
     /// It is only for Avalonia, not for WinForms.
     /// </summary>
@@ -19,5 +18,4 @@ public static partial class ControlHelper
     {
         return Design.IsDesignMode;
     }
-#endif
 }

@@ -2,7 +2,6 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Styling;
 using System.Text.Json;
-using static System.Collections.Specialized.BitVector32;
 
 namespace SolvoMex.StableLib.Helper;
 

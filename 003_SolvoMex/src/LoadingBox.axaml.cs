@@ -8,7 +8,6 @@ namespace SolvoMex
     using Avalonia.Data;
     using Avalonia.Media;
     using Avalonia.Styling;
-    using SolvoMex;
     using Avalonia.Layout;
     using Avalonia.Animation.Easings;
     using Avalonia.Controls.Utils;
