@@ -281,7 +281,7 @@ public class Window_GlobalOptions : Window
                 }
                 catch (Exception ex)
                 {
-                    await MessageBoxManager.Show(this, ex.Message, Lang.Get(Str.Error), MessageBoxButton.Ok,
+                    await MessageBoxManager.Show(this, ex.Message, Lang.Get(Str.Error), MessageBoxButton.OK,
                         MessageBoxImage.Error);
 
                     foreach (LanguageInfo item in ComboBox_Language?.Items.Cast<LanguageInfo>())
@@ -369,7 +369,7 @@ public class Window_GlobalOptions : Window
                 }
                 catch (Exception ex)
                 {
-                    await MessageBoxManager.Show(this, ex.Message, Lang.Get(Str.Error), MessageBoxButton.Ok,
+                    await MessageBoxManager.Show(this, ex.Message, Lang.Get(Str.Error), MessageBoxButton.OK,
                         MessageBoxImage.Error);
                     // Caret goes back to the end so the user can fix the entry at once.
                     TextBox_LocalPortValue?.SelectionEnd = TextBox_LocalPortValue.SelectionStart =
@@ -420,7 +420,7 @@ public class Window_GlobalOptions : Window
         {
             TextBlock_WARNING_ModulesSelectChange?.SetVisible();
             var resultbox = await MessageBoxManager.Show(this, Lang.Get(Str.NeedRestart),
-                Lang.Get(Str.Kindness), MessageBoxButton.NoYes, MessageBoxImage.Question, MessageBoxResult.Yes);
+                Lang.Get(Str.Kindness), MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.Yes);
             if (resultbox == MessageBoxResult.Yes)
             {
                 await Program.RestartProgram();
@@ -458,7 +458,7 @@ public class Window_GlobalOptions : Window
             Config.AllowRemoteConnection = CheckBox_AllowRemoteConnection?.IsChecked ?? false;
             SettingsProvider.SaveConfig();
             var resultbox = await MessageBoxManager.Show(this, Lang.Get(Str.NeedRestart),
-                Lang.Get(Str.Kindness), MessageBoxButton.NoYes, MessageBoxImage.Question, MessageBoxResult.Yes);
+                Lang.Get(Str.Kindness), MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.Yes);
             if (resultbox == MessageBoxResult.Yes)
             {
                 await Program.RestartProgram();

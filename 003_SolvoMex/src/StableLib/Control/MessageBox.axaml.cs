@@ -7,7 +7,7 @@ using System.Text.Json;
 namespace SolvoMex.StableLib.Control;
 
 public enum MessageBoxResult { OK, Cancel, Yes, No }
-public enum MessageBoxButton { OK, OKCancel, YesNo, YesNoCancel, Ok = OK, NoYes = YesNo }
+public enum MessageBoxButton { OK, OKCancel, YesNo, YesNoCancel }
 public enum MessageBoxImage
 {
     None = 0,
@@ -81,7 +81,7 @@ public partial class MessageBox : Window
         AddButtonIf(buttons is MessageBoxButton.OK or MessageBoxButton.OKCancel, Lang.Get("Button_OK"), MessageBoxResult.OK, def: true);
         AddButtonIf(buttons is MessageBoxButton.YesNo or MessageBoxButton.YesNoCancel, Lang.Get("Button_Yes"), MessageBoxResult.Yes);
         AddButtonIf(buttons is MessageBoxButton.YesNo or MessageBoxButton.YesNoCancel, Lang.Get("Button_No"), MessageBoxResult.No, def: true);
-        AddButtonIf(buttons is MessageBoxButton.OKCancel or MessageBoxButton.YesNoCancel, Lang.Get("Button_Cancel"), MessageBoxResult.Cancel, def: true); ;
+        AddButtonIf(buttons is MessageBoxButton.OKCancel or MessageBoxButton.YesNoCancel, Lang.Get("Button_Cancel"), MessageBoxResult.Cancel, def: true);
         var tcs = new TaskCompletionSource<MessageBoxResult>();
 
         // This fires both after a button click and on any other close. TrySetResult ignores a
