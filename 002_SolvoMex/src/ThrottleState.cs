@@ -18,7 +18,7 @@ internal sealed class ThrottleState
     /// </summary>
     private DateTime _failedAt;
 
-    public DateTime exx()
+    public DateTime GetFailedAt()
     {
         using (_lock.EnterScope()) return _failedAt;
     }
@@ -26,7 +26,7 @@ internal sealed class ThrottleState
     /// <summary>
     /// Puts the endpoint back in use and starts a new failure count.
     /// </summary>
-    public void exy()
+    public void Restore()
     {
         using (_lock.EnterScope())
         {

@@ -261,9 +261,9 @@ public class ProxyTests : IAsyncLifetime
         first.ReportFailure();
         Assert.Same(first, line.NextPrimary());
         first.ReportFailure();
-        Assert.NotEqual(default, first.exx());
+        Assert.NotEqual(default, first.GetFailedAt());
         Assert.NotSame(first, line.NextPrimary());
-        first.exy();
-        Assert.Equal(default, first.exx());
+        first.Restore();
+        Assert.Equal(default, first.GetFailedAt());
     }
 }

@@ -51,28 +51,28 @@ namespace SolvoMex.Lib {
         }
 
         /// <summary>
-        /// Keeps the current primary for up to 10 seconds while its exx() tick count is zero,
+        /// Keeps the current primary for up to 10 seconds while it has not failed,
         /// otherwise walks the list round-robin.
         /// </summary>
         public ThrottleState NextPrimary() {
             using Lock.Scope _ = syncLock.EnterScope();
             // The age check uses UtcNow while the cooldown checks use Now, so the two are on
             // different clocks.
-            if (currentPrimary != null && (DateTime.UtcNow - primarySelectedAt).TotalSeconds < 10 && currentPrimary.exx().Ticks == 0) return currentPrimary;
+            if (currentPrimary != null && (DateTime.UtcNow - primarySelectedAt).TotalSeconds < 10 && currentPrimary.GetFailedAt().Ticks == 0) return currentPrimary;
             int times = 0;
             while (true) {
                 if (primaryIndex >= primaryLines.Count) primaryIndex = 0;
                 ThrottleState line = primaryLines[primaryIndex];
                 primaryIndex++;
-                // Takes an endpoint once more than 10 minutes have passed since exx().
-                if ((DateTime.Now - line.exx()).TotalMinutes > 10) {
+                // Takes an endpoint once more than 10 minutes have passed since it failed.
+                if ((DateTime.Now - line.GetFailedAt()).TotalMinutes > 10) {
                     if (line != currentPrimary) { currentPrimary = line; primarySelectedAt = DateTime.UtcNow; }
                     return line;
                 }
                 times++;
-                // After every endpoint fails the check, exy() runs on all and the scan starts
+                // After every endpoint fails the check, all are restored and the scan starts
                 // again; an empty list throws on indexing.
-                if (times > primaryLines.Count - 1) { times = 0; foreach (ThrottleState item in primaryLines) item.exy(); }
+                if (times > primaryLines.Count - 1) { times = 0; foreach (ThrottleState item in primaryLines) item.Restore(); }
             }
         }
 
@@ -86,12 +86,12 @@ namespace SolvoMex.Lib {
                 if (secondaryIndex >= secondaryLines.Count) secondaryIndex = 0;
                 ThrottleState line = secondaryLines[secondaryIndex];
                 secondaryIndex++;
-                if ((DateTime.Now - line.exx()).TotalMinutes > 10) {
+                if ((DateTime.Now - line.GetFailedAt()).TotalMinutes > 10) {
                     if (line != currentSecondary) { currentSecondary = line; secondarySelectedAt = DateTime.UtcNow; }
                     return line;
                 }
                 times++;
-                if (times > secondaryLines.Count - 1) { times = 0; foreach (ThrottleState item in secondaryLines) item.exy(); }
+                if (times > secondaryLines.Count - 1) { times = 0; foreach (ThrottleState item in secondaryLines) item.Restore(); }
             }
         }
 
