@@ -101,13 +101,13 @@ internal sealed partial class ProxyClient : HttpResponses
 
         if (custom)
         {
-            if (ext != StringDecoder.Decode(-2123400051) && Alphabets.MediaExtensions.Contains(ext))
+            if (ext != StringDecoder.Decode(-2123400051) && FileExtensions.MediaExtensions.Contains(ext))
                 if (!extra.ContainsKey(HeaderKey.KeepOriginal))
                     config = ProxyTarget.Android;
         }
 
         if (URL.Scheme != StringDecoder.Decode(-2123407167) && ((config & ProxyTarget.Unlock) > 0))
-            if (Alphabets.PlainExtensions.Contains(ext))
+            if (FileExtensions.PlainExtensions.Contains(ext))
             {
                 config &= ~ProxyTarget.Unlock;
                 config |= ProxyTarget.PrimaryLine;
@@ -452,7 +452,7 @@ internal sealed partial class ProxyClient : HttpResponses
                 {
                     if (extra.ContainsKey(HeaderKey.BufferBody))
                     {
-                        if (EmptyMarker2.Transform(memoryStream) is MemoryStream realMs)
+                        if (PackedStream.Unpack(memoryStream) is MemoryStream realMs)
                             memoryStream = realMs;
                     }
                     fnl_res_str = memoryStream.ToArray();
@@ -474,11 +474,11 @@ internal sealed partial class ProxyClient : HttpResponses
                         if (!string.IsNullOrEmpty(otSvrFl))
                         {
                             if (otSvrFl.Length > 1 && otSvrFl[0] == '#')
-                                fnl_res_str = KeyMaterial.RewriteHtml(fnl_res_str, hideHead, otSvrFl[1..], string.Empty);
+                                fnl_res_str = HtmlRewriter.RewriteHtml(fnl_res_str, hideHead, otSvrFl[1..], string.Empty);
                             else if (otSvrFl.Length > 1 && otSvrFl[0] == '.')
-                                fnl_res_str = KeyMaterial.RewriteHtml(fnl_res_str, hideHead, string.Empty, otSvrFl[1..]);
+                                fnl_res_str = HtmlRewriter.RewriteHtml(fnl_res_str, hideHead, string.Empty, otSvrFl[1..]);
                             else
-                                fnl_res_str = KeyMaterial.RewriteHtml(fnl_res_str, hideHead, string.Empty, string.Empty);
+                                fnl_res_str = HtmlRewriter.RewriteHtml(fnl_res_str, hideHead, string.Empty, string.Empty);
                         }
                     }
 
@@ -772,7 +772,7 @@ internal sealed partial class ProxyClient : HttpResponses
                 else
                 {
                     string contentType = string.Empty;
-                    if (Alphabets.MimeTypes.TryGetValue(ext, out var mime))
+                    if (FileExtensions.MimeTypes.TryGetValue(ext, out var mime))
                         contentType = mime;
                     else
                         contentType = StringDecoder.Decode(-2123399945);

@@ -129,7 +129,7 @@ internal class ResourceHandler : IStartable
 
             // FileShare.ReadWrite lets the file stay open while another process rewrites it.
             fileStream = new FileStream(fileInfo.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            fileStream = EmptyMarker2.Transform(fileStream);
+            fileStream = PackedStream.Unpack(fileStream);
             // The length is taken after wrapping the stream, so the length header matches the
             // bytes actually sent.
             long length = fileStream.Length;
@@ -143,7 +143,7 @@ internal class ResourceHandler : IStartable
 
             string fileExtension = fileInfo.Extension.ToLower();
             string contentType;
-            if (Alphabets.MimeTypes.TryGetValue(fileExtension, out string knownType)) contentType = knownType; else contentType = StringDecoder.ckv(-2123399945);
+            if (FileExtensions.MimeTypes.TryGetValue(fileExtension, out string knownType)) contentType = knownType; else contentType = StringDecoder.ckv(-2123399945);
             if (!string.IsNullOrWhiteSpace(contentType)) responseHeaders[StringDecoder.ckv(-2123403553)] = contentType;
             // Echoes the request's origin only if Parameters did not already set this header.
             if (RequestHeaders.TryGetValue(StringDecoder.ckv(-2123406241), out StringValues origin) && !string.IsNullOrEmpty((string)origin) && !responseHeaders.ContainsKey(StringDecoder.ckv(-2123406260)))

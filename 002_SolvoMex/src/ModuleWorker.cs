@@ -10,9 +10,9 @@ internal sealed class ModuleWorker {
     private readonly JsonNode _preset_setting_json;
     private readonly string _preset_key;
     private Thread _preset_thread;
-    public ModuleWorker(string p, JsonNode js) {
-        _preset_setting_json = js;
-        _preset_key = p;
+    public ModuleWorker(string presetKey, JsonNode presetSettingJson) {
+        _preset_setting_json = presetSettingJson;
+        _preset_key = presetKey;
         _preset_thread = null;
     }
     /// <summary>

@@ -6,11 +6,11 @@ using System.IO.Compression;
 /// "STLN" (as ProxyClient unmasks line responses). Anything else is returned as it is, from its
 /// start.
 /// </summary>
-internal static class EmptyMarker2
+internal static class PackedStream
 {
     private static readonly byte[] Mask = "STLN"u8.ToArray();
 
-    public static Stream Transform(Stream stream)
+    public static Stream Unpack(Stream stream)
     {
         stream.Position = 0;
         var head = new byte[4];

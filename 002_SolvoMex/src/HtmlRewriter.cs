@@ -3,7 +3,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 
-internal sealed partial class KeyMaterial
+internal sealed partial class HtmlRewriter
 {
     private static readonly byte[] ModuleList = Encoding.ASCII.GetBytes("ModuleList");
 
@@ -12,7 +12,7 @@ internal sealed partial class KeyMaterial
     /// same way.
     /// </summary>
     [GeneratedRegex("\\r\\n|\\n")]
-    private static partial Regex TokenPatternRegex();
+    private static partial Regex LineBreakRegex();
 
     /// <summary>
     /// Adds a style before the page's closing head tag: hideHead is a selector to hide, and a
@@ -27,7 +27,7 @@ internal sealed partial class KeyMaterial
         if (!string.IsNullOrEmpty(className)) rules.Append("body>*:not(.").Append(className).Append("){display:none!important}");
         if (rules.Length == 0) return html;
 
-        var lines = TokenPatternRegex().Split(Encoding.UTF8.GetString(html));
+        var lines = LineBreakRegex().Split(Encoding.UTF8.GetString(html));
         for (var i = 0; i < lines.Length; i++)
         {
             var at = lines[i].IndexOf("</head>", StringComparison.OrdinalIgnoreCase);

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// File extensions the proxy sorts by: content types, media and plain text.
 /// </summary>
-internal static class Alphabets
+internal static class FileExtensions
 {
     public static readonly Dictionary<string, string> MimeTypes = new(StringComparer.OrdinalIgnoreCase)
     {
