@@ -50,20 +50,17 @@ sealed class ModuleStaticData
     static Lock counterLock = new();
 
     public static Dictionary<int, JsonNode> GetJsonNodes() { lock (jsonNodesLock) return jsonNodes; }
-    /// <summary>
-    /// This overload is chosen by argument type and replaces jsonNodes, not downloadResources.
-    /// </summary>
-    public static void SetDownloadResources(Dictionary<int, JsonNode> e) { lock (jsonNodesLock) jsonNodes = e; }
+    public static void SetJsonNodes(Dictionary<int, JsonNode> e) { lock (jsonNodesLock) jsonNodes = e; }
     static Dictionary<int, JsonNode> jsonNodes = [];
     static Lock jsonNodesLock = new();
 
     public static Dictionary<string, int> GetIndexByName() { lock (indexByNameLock) return indexByName; }
-    public static void SetDownloadResources(Dictionary<string, int> e) { lock (indexByNameLock) indexByName = e; }
+    public static void SetIndexByName(Dictionary<string, int> e) { lock (indexByNameLock) indexByName = e; }
     static Dictionary<string, int> indexByName = [];
     static Lock indexByNameLock = new();
 
     public static Dictionary<string, Dictionary<int, int>> GetNestedCounts() { lock (nestedCountsLock) return nestedCounts; }
-    public static void SetDownloadResources(Dictionary<string, Dictionary<int, int>> e) { lock (nestedCountsLock) nestedCounts = e; }
+    public static void SetNestedCounts(Dictionary<string, Dictionary<int, int>> e) { lock (nestedCountsLock) nestedCounts = e; }
     static Dictionary<string, Dictionary<int, int>> nestedCounts = [];
     static Lock nestedCountsLock = new();
 }
