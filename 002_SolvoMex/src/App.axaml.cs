@@ -41,10 +41,10 @@ public partial class App : Application
     /// </summary>
     public static void LoadLanguage()
     {
-        try { Lang.SetLanguage(SettingsProvider.GetConfig().LanguageCode); }
+        try { Lang.SetLanguage(SettingsProvider.Config.LanguageCode); }
         catch (Exception ex)
         {
-            RuntimeState.GeneralLogWriter.Writer(ex.ToString());
+            RuntimeState.MainLog.Writer(ex.ToString());
             Lang.SetLanguage(Lang.DefaultLanguageCode);
         }
     }

@@ -56,7 +56,7 @@ sealed partial class AutoDownloadCacheSettingsTab
     {
         foreach (var (key, info) in NeedDownloadResource)
             Tools.ExDeleteFile(Window_StaticResourceCrc32Checker.GetCachePath(CacheDirectory, key, info));
-        RuntimeState.GeneralLogWriter.Writer($"{ConstString.DeserializeKey} cache check: {CacheCount} good, {NeedDownloadResource.Count} to fetch again");
+        RuntimeState.MainLog.Writer($"{ModuleConstants.ModuleKey} cache check: {CacheCount} good, {NeedDownloadResource.Count} to fetch again");
     }
 
     long NetErrorCounter() => Interlocked.Read(ref ModuleStaticData.NetErrorCount);

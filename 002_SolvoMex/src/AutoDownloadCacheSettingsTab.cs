@@ -19,7 +19,7 @@ sealed partial class AutoDownloadCacheSettingsTab : ModuleInfomationTabPageBase
     readonly Button Button_DeleteLocalCache;
 
     public AutoDownloadCacheSettingsTab() :
-        base(ConstString.DeserializeKey, Lang.Get("MenuItem_LocalCacheAvoidNetErr"), string.Empty)
+        base(ModuleConstants.ModuleKey, Lang.Get("MenuItem_LocalCacheAvoidNetErr"), string.Empty)
     {
         LocalCacheAndAvoidNetErrInfoBody = new();
         // The cache directory is named after MemoFilename, the same key later passed to
@@ -28,7 +28,7 @@ sealed partial class AutoDownloadCacheSettingsTab : ModuleInfomationTabPageBase
         // The four delegates let the info body read and write the cache config, list details and
         // wipe the cache without knowing this page.
         LocalCacheAndAvoidNetErrInfoBody.EnableLocalCache(dir,
-            ModuleConstants.DefaultGameServer,
+            ModuleConstants.GameCacheCheckFile,
             FetchLocalCacheConfig,
             UpdateLocalCacheConfig,
             FetchCacheDetails,

@@ -20,7 +20,7 @@ internal static class BackgroundUpdateService
         }
         catch (Exception ex)
         {
-            RuntimeState.GeneralLogWriter.Writer(ex.ToString());
+            RuntimeState.MainLog.Writer(ex.ToString());
         }
     }, null, TimeSpan.Zero, TimeSpan.FromHours(1));
 

@@ -41,9 +41,9 @@ internal static class Bootstrapper
     /// </summary>
     public static async Task CheckServerName()
     {
-        var host = new Uri(SettingsProvider.GetSettings().ApiServer).Host;
+        var host = new Uri(SettingsProvider.Config.ApiServer).Host;
         try { await Dns.GetHostAddressesAsync(host); }
-        catch (Exception ex) { RuntimeState.GeneralLogWriter.Writer("CheckServerName " + host + ": " + ex.Message); }
+        catch (Exception ex) { RuntimeState.MainLog.Writer("CheckServerName " + host + ": " + ex.Message); }
     }
 
     /// <summary>
@@ -51,7 +51,7 @@ internal static class Bootstrapper
     /// </summary>
     public static Task KillSudoHelperProcessIfExists()
     {
-        var path = SettingsProvider.GetSettings().SudoHelperPath;
+        var path = SettingsProvider.Config.SudoHelperPath;
         if (string.IsNullOrEmpty(path)) return Task.CompletedTask;
         foreach (var process in Process.GetProcessesByName(Path.GetFileNameWithoutExtension(path)))
         {
@@ -68,9 +68,9 @@ internal static class Bootstrapper
     /// </summary>
     public static async Task StartSudoHelperProcessAndConnectAsync(CancellationToken cancellationToken)
     {
-        var path = SettingsProvider.GetSettings().SudoHelperPath;
+        var path = SettingsProvider.Config.SudoHelperPath;
         if (string.IsNullOrEmpty(path) || !File.Exists(path)) throw new FileNotFoundException(path);
-        sudoHelper = Process.Start(new ProcessStartInfo(path, "--proxy-port " + SettingsProvider.GetSettings().LocalProxyPort) { UseShellExecute = false })
+        sudoHelper = Process.Start(new ProcessStartInfo(path, "--proxy-port " + SettingsProvider.Config.LocalProxyPort) { UseShellExecute = false })
             ?? throw new InvalidOperationException(path);
         await Task.Delay(1000, cancellationToken);
         if (sudoHelper.HasExited) throw new InvalidOperationException(path + " exited with " + sudoHelper.ExitCode);

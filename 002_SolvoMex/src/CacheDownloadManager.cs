@@ -13,7 +13,7 @@ using System.IO;
 internal sealed partial class CacheDownloadManager
 {
     static bool _IsManaging = false;
-    static readonly int DefaultMaxDownloaderThreadCount = SettingsProvider.GetConfig().DownloadCacheMaxThreadCount;
+    static readonly int DefaultMaxDownloaderThreadCount = SettingsProvider.Config.DownloadCacheMaxThreadCount;
     static readonly System.Threading.AutoResetEvent _BackgroundResourceDownloaderAR = new(false);
     static readonly List<BackgroundResourceDownloader> _BackgroundResourceDownloaderList = [];
     static DateTime _LastCacheManifestUpdateTime;

@@ -20,7 +20,7 @@ internal sealed partial class CacheDownloadService
     static CacheDownloadService()
     {
         // Read once at type load; later changes to the setting do not affect the parallel limit.
-        maxThreadCount = SettingsProvider.bnt().DownloadCacheMaxThreadCount;
+        maxThreadCount = SettingsProvider.Config.DownloadCacheMaxThreadCount;
         // Auto-reset signal lets the worker wake early from its 30 second wait, one waiter per
         // set.
         downloadSignal = new AutoResetEvent(false);

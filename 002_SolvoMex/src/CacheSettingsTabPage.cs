@@ -93,28 +93,28 @@ sealed partial class CacheSettingsTabPage : ModuleInfomationTabPageBase
         // Settings are grouped by the config type's namespace, so all of this module's values are
         // saved together.
         SettingsProvider.Save(typeof(ModuleConfig).Namespace!);
-        await SocketHub.PublishStaticGameFilesAutoDownloadConfigUpdate(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.AutoDownloadCache_AllPCKeyName] = ModuleConfig.AutoDownloadCache_AllPC });
+        await SocketHub.Broadcast(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.AutoDownloadCache_AllPCKeyName] = ModuleConfig.AutoDownloadCache_AllPC });
     }
 
     async void AutoDownloadCache_R18PCCheckBox_Click(object? sender, RoutedEventArgs e)
     {
         ModuleConfig.AutoDownloadCache_R18PC = ((CheckBox?)sender)?.IsChecked ?? false;
         SettingsProvider.Save(typeof(ModuleConfig).Namespace!);
-        await SocketHub.PublishStaticGameFilesAutoDownloadConfigUpdate(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.AutoDownloadCache_R18PCKeyName] = ModuleConfig.AutoDownloadCache_R18PC });
+        await SocketHub.Broadcast(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.AutoDownloadCache_R18PCKeyName] = ModuleConfig.AutoDownloadCache_R18PC });
     }
 
     async void AutoDownloadCache_AllMobileCheckBox_Click(object? sender, RoutedEventArgs e)
     {
         ModuleConfig.AutoDownloadCache_AllMobile = ((CheckBox?)sender)?.IsChecked ?? false;
         SettingsProvider.Save(typeof(ModuleConfig).Namespace!);
-        await SocketHub.PublishStaticGameFilesAutoDownloadConfigUpdate(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.AutoDownloadCache_AllMobileKeyName] = ModuleConfig.AutoDownloadCache_AllMobile });
+        await SocketHub.Broadcast(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.AutoDownloadCache_AllMobileKeyName] = ModuleConfig.AutoDownloadCache_AllMobile });
     }
 
     async void AutoDownloadCache_R18MobileCheckBox_Click(object? sender, RoutedEventArgs e)
     {
         ModuleConfig.AutoDownloadCache_R18Mobile = ((CheckBox?)sender)?.IsChecked ?? false;
         SettingsProvider.Save(typeof(ModuleConfig).Namespace!);
-        await SocketHub.PublishStaticGameFilesAutoDownloadConfigUpdate(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.AutoDownloadCache_R18MobileKeyName] = ModuleConfig.AutoDownloadCache_R18Mobile });
+        await SocketHub.Broadcast(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.AutoDownloadCache_R18MobileKeyName] = ModuleConfig.AutoDownloadCache_R18Mobile });
     }
 
     /// <summary>
@@ -125,34 +125,34 @@ sealed partial class CacheSettingsTabPage : ModuleInfomationTabPageBase
     {
         ModuleConfig.UseGameScreen2x = ((CheckBox?)sender)?.IsChecked ?? false;
         SettingsProvider.Save(typeof(ModuleConfig).Namespace!);
-        await SocketHub.PublishStaticGameFilesAutoDownloadConfigUpdate(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.UseGameScreen2xKeyName] = ModuleConfig.UseGameScreen2x });
+        await SocketHub.Broadcast(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.UseGameScreen2xKeyName] = ModuleConfig.UseGameScreen2x });
     }
 
     async void UseLocalCacheCheckBox_Click(object? sender, RoutedEventArgs e)
     {
         ModuleConfig.UseLocalCache = ((CheckBox?)sender)?.IsChecked ?? false;
         SettingsProvider.Save(typeof(ModuleConfig).Namespace!);
-        await SocketHub.PublishStaticGameFilesAutoDownloadConfigUpdate(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.UseLocalCacheKeyName] = ModuleConfig.UseLocalCache });
+        await SocketHub.Broadcast(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.UseLocalCacheKeyName] = ModuleConfig.UseLocalCache });
     }
 
     async void UseRemoteCacheCheckBox_Click(object? sender, RoutedEventArgs e)
     {
         ModuleConfig.UseRemoteCache = ((CheckBox?)sender)?.IsChecked ?? false;
         SettingsProvider.Save(typeof(ModuleConfig).Namespace!);
-        await SocketHub.PublishStaticGameFilesAutoDownloadConfigUpdate(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.UseRemoteCacheKeyName] = ModuleConfig.UseRemoteCache });
+        await SocketHub.Broadcast(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.UseRemoteCacheKeyName] = ModuleConfig.UseRemoteCache });
     }
 
     async void NetAccelCheckBox_Click(object? sender, RoutedEventArgs e)
     {
         ModuleConfig.NetAccel = ((CheckBox?)sender)?.IsChecked ?? false;
         SettingsProvider.Save(typeof(ModuleConfig).Namespace!);
-        await SocketHub.PublishStaticGameFilesAutoDownloadConfigUpdate(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.NetAccelKeyName] = ModuleConfig.NetAccel });
+        await SocketHub.Broadcast(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.NetAccelKeyName] = ModuleConfig.NetAccel });
     }
 
     async void TranslateCnCheckBox_Click(object? sender, RoutedEventArgs e)
     {
         ModuleConfig.TranslateCn = ((CheckBox?)sender)?.IsChecked ?? false;
         SettingsProvider.Save(typeof(ModuleConfig).Namespace!);
-        await SocketHub.PublishStaticGameFilesAutoDownloadConfigUpdate(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.TranslateCnKeyName] = ModuleConfig.TranslateCn });
+        await SocketHub.Broadcast(ModuleInfomation.ModuleID, new Dictionary<string, object?> { [SettingsProvider.TranslateCnKeyName] = ModuleConfig.TranslateCn });
     }
 }

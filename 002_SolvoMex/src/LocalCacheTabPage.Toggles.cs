@@ -10,10 +10,10 @@ partial class LocalCacheTabPage : TabPageBase
 		// A null sender or an indeterminate (null) check state both count as off.
 		ModuleConfig.AutoDownloadCache = (sender as CheckBox)?.IsChecked == true;
 		// Marks the whole namespace of ModuleConfig as dirty, not just this one key.
-		SettingsProvider.MarkChanged(typeof(ModuleConfig).Namespace!);
+		SettingsProvider.Save(typeof(ModuleConfig).Namespace!);
 		// async void: an exception thrown while pushing to clients cannot be awaited by the
 		// caller, and the local value is already changed by then.
-		await SocketHub.SaveModuleConfigString("ShiroproRe", new Dictionary<string, object?>
+		await SocketHub.Broadcast("ShiroproRe", new Dictionary<string, object?>
 		{
 			["AutoDownloadCache"] = ModuleConfig.AutoDownloadCache,
 		});
@@ -22,8 +22,8 @@ partial class LocalCacheTabPage : TabPageBase
 	async void UseRemoteCacheToggled(object? sender, EventArgs e)
 	{
 		ModuleConfig.UseRemoteCache = (sender as CheckBox)?.IsChecked == true;
-		SettingsProvider.MarkChanged(typeof(ModuleConfig).Namespace!);
-		await SocketHub.SaveModuleConfigString("ShiroproRe", new Dictionary<string, object?>
+		SettingsProvider.Save(typeof(ModuleConfig).Namespace!);
+		await SocketHub.Broadcast("ShiroproRe", new Dictionary<string, object?>
 		{
 			["UseRemoteCache"] = ModuleConfig.UseRemoteCache,
 		});
@@ -32,8 +32,8 @@ partial class LocalCacheTabPage : TabPageBase
 	async void UseLocalCacheToggled(object? sender, EventArgs e)
 	{
 		ModuleConfig.UseLocalCache = (sender as CheckBox)?.IsChecked == true;
-		SettingsProvider.MarkChanged(typeof(ModuleConfig).Namespace!);
-		await SocketHub.SaveModuleConfigString("ShiroproRe", new Dictionary<string, object?>
+		SettingsProvider.Save(typeof(ModuleConfig).Namespace!);
+		await SocketHub.Broadcast("ShiroproRe", new Dictionary<string, object?>
 		{
 			["UseLocalCache"] = ModuleConfig.UseLocalCache,
 		});
@@ -42,8 +42,8 @@ partial class LocalCacheTabPage : TabPageBase
 	async void NetAccelToggled(object? sender, EventArgs e)
 	{
 		ModuleConfig.NetAccel = (sender as CheckBox)?.IsChecked == true;
-		SettingsProvider.MarkChanged(typeof(ModuleConfig).Namespace!);
-		await SocketHub.SaveModuleConfigString("ShiroproRe", new Dictionary<string, object?>
+		SettingsProvider.Save(typeof(ModuleConfig).Namespace!);
+		await SocketHub.Broadcast("ShiroproRe", new Dictionary<string, object?>
 		{
 			["NetAccel"] = ModuleConfig.NetAccel,
 		});
@@ -54,8 +54,8 @@ partial class LocalCacheTabPage : TabPageBase
 	async void UseGameScreen2xToggled(object? sender, RoutedEventArgs e)
 	{
 		ModuleConfig.UseGameScreen2x = (sender as CheckBox)?.IsChecked == true;
-		SettingsProvider.MarkChanged(typeof(ModuleConfig).Namespace!);
-		await SocketHub.SaveModuleConfigString("ShiroproRe", new Dictionary<string, object?>
+		SettingsProvider.Save(typeof(ModuleConfig).Namespace!);
+		await SocketHub.Broadcast("ShiroproRe", new Dictionary<string, object?>
 		{
 			["UseGameScreen2x"] = ModuleConfig.UseGameScreen2x,
 		});

@@ -60,7 +60,7 @@ internal sealed partial class Program
         await StartLocalCache();
         SolvoMex.Lib.RemoteScanServer.Start();
         foreach (ResourceHandler module in RuntimeState.ServerProfiles.Values) module.Start();
-        if (SettingsProvider.GetSettings().AutoUpdate) BackgroundUpdateService.Start();
+        if (SettingsProvider.Config.AutoUpdate) BackgroundUpdateService.Start();
         RuntimeState.IsReady = true;
     }
 
@@ -110,7 +110,7 @@ internal sealed partial class Program
         }
         catch (Exception ex)
         {
-            RuntimeState.GeneralLogWriter.Writer(ex.ToString());
+            RuntimeState.MainLog.Writer(ex.ToString());
         }
         await IntegratedShutDown();
     }

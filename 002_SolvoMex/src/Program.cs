@@ -74,7 +74,7 @@ internal sealed partial class Program
             await RuntimeState.TokenizationMitmManager.StartListen(0, false, CertificateFactory.GetCertificate);
 
             RuntimeState.GoLocalCacheMitmManager = new();
-            await RuntimeState.GoLocalCacheMitmManager.StartListen(SettingsProvider.GetConfig().LocalProxyPort, SettingsProvider.GetConfig().AllowRemoteConnection);
+            await RuntimeState.GoLocalCacheMitmManager.StartListen(SettingsProvider.Config.LocalProxyPort, SettingsProvider.Config.AllowRemoteConnection);
         }
         catch (Exception)
         {

@@ -185,7 +185,7 @@ internal sealed partial class ProxyClient : HttpResponses
                         {
                             if (RuntimeState.ProxyLinesByHost.ContainsKey(deviceid))
                             {
-                                if (RuntimeState.ProxyLinesByHost[deviceid].TryGetValue(SettingsProvider.GetSettings().NetworkLine, out var plf))
+                                if (RuntimeState.ProxyLinesByHost[deviceid].TryGetValue(SettingsProvider.Config.NetworkLine, out var plf))
                                     preBackupNetWork = plf;
                                 else if (RuntimeState.ProxyLinesByHost[deviceid].TryGetValue(StringDecoder.Decode(-2123410739), out var pln))
                                     preBackupNetWork = pln;
@@ -199,7 +199,7 @@ internal sealed partial class ProxyClient : HttpResponses
                         string proxyHost = secondary.Label;
                         int proxyPort = preBackupNetWork.Port;
                         bool useSsl = true;
-                        if (!SettingsProvider.GetSettings().ProxyUseSsl || proxyPort == 0)
+                        if (!SettingsProvider.Config.ProxyUseSsl || proxyPort == 0)
                         {
                             proxyPort = preBackupNetWork.NextPort();
                             useSsl = false;
@@ -641,7 +641,7 @@ internal sealed partial class ProxyClient : HttpResponses
                 string proxyHost = secondary.Label;
                 int proxyPort = line.Port;
                 bool useSsl = true;
-                if (!SettingsProvider.GetSettings().ProxyUseSsl || proxyPort == 0)
+                if (!SettingsProvider.Config.ProxyUseSsl || proxyPort == 0)
                 {
                     proxyPort = line.NextPort();
                     useSsl = false;

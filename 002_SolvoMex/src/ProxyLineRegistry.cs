@@ -93,7 +93,7 @@ internal sealed class ProxyLineRegistry
     /// </summary>
     public static ProxyLineInfo GetLine(ConnectionKind kind)
     {
-        var chosen = SettingsProvider.GetSettings().NetworkLine;
+        var chosen = SettingsProvider.Config.NetworkLine;
         using (_linesLock.EnterScope())
         {
             var lines = _lines.Values.Where(x => x.Kind == kind).ToList();
@@ -144,7 +144,7 @@ internal sealed class ProxyLineRegistry
     /// </summary>
     public static string GetPacScript(string host, int port)
     {
-        if (port == 0) port = SettingsProvider.GetSettings().LocalProxyPort;
+        if (port == 0) port = SettingsProvider.Config.LocalProxyPort;
         (HashSet<string> Hosts, HashSet<string> Postfixs)[] lists =
         [
             (HostConstants.BlacklistHosts_ForCN, HostConstants.BlacklistHostPostfixs_ForCN),

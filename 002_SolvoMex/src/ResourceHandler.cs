@@ -35,7 +35,7 @@ internal class ResourceHandler : IStartable
     public void Start()
     {
         if (start == null) return;
-        Task.Run(start).ContinueWith(x => RuntimeState.GeneralLogWriter.Writer(Name + ": " + x.Exception), TaskContinuationOptions.OnlyOnFaulted);
+        Task.Run(start).ContinueWith(x => RuntimeState.MainLog.Writer(Name + ": " + x.Exception), TaskContinuationOptions.OnlyOnFaulted);
     }
 
     /// <summary>

@@ -124,17 +124,9 @@ internal sealed class RuntimeState
     public static DateTime LastInitializeTime = default(DateTime);
 
     /// <summary>
-    /// The exit is under way. The windows and the init loop read it under the names below.
+    /// The exit is under way.
     /// </summary>
     public static volatile bool Exiting = false;
-
-    public static bool AppCloseing => Exiting;
-
-    public static bool isShutingdown => Exiting;
-
-    public static bool IsRunning => Exiting;
-
-    public static bool IsIllegalQuitApplication => Exiting;
 
     /// <summary>
     /// The area code the maker's pre-init reported; Language.System when it named none, with
@@ -145,8 +137,6 @@ internal sealed class RuntimeState
     public static bool SystemAppeared = false;
 
     public static volatile bool CertIsInstalled = false;
-
-    public static LogWriter GeneralLogWriter => MainLog;
 
     public static LogWriter GetImportantMemo()
     {

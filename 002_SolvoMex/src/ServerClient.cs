@@ -24,7 +24,7 @@ internal static class ServerClient
 {
     private static readonly HttpClient Http = new() { Timeout = TimeSpan.FromSeconds(15) };
 
-    private static string ApiServer => SettingsProvider.GetSettings().ApiServer.TrimEnd('/');
+    private static string ApiServer => SettingsProvider.Config.ApiServer.TrimEnd('/');
 
     private static async Task<JsonNode> ReadJson(HttpResponseMessage response, CancellationToken cancellationToken = default) =>
         JsonNode.Parse(await response.Content.ReadAsStringAsync(cancellationToken)) ?? new JsonObject();

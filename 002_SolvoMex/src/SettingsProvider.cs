@@ -7,9 +7,8 @@ using SolvoMex.Global;
 using SolvoMex.StableLib.Helper;
 
 /// <summary>
-/// The program's settings: one object, kept as JSON in the data folder. Callers reach it under
-/// several names (GetConfig, GetInstance, GetSettings, Current, Config). Module configs are kept
-/// per namespace by ModuleConfigRegistry.
+/// The program's settings: one object, Config, kept as JSON in the data folder. Module configs
+/// are kept per namespace by ModuleConfigRegistry.
 /// </summary>
 internal sealed class SettingsProvider
 {
@@ -55,10 +54,6 @@ internal sealed class SettingsProvider
     /// </summary>
     public static SettingsProvider Config => config ??= Load();
 
-    public static SettingsProvider GetConfig() => Config;
-    public static SettingsProvider GetInstance() => Config;
-    public static SettingsProvider GetSettings() => Config;
-    public static SettingsProvider Current() => Config;
     public static ModulesStatus GetModuleSettings() => Config.ModulesStatus;
 
     private static SettingsProvider Load()
@@ -70,7 +65,7 @@ internal sealed class SettingsProvider
         }
         catch (Exception ex)
         {
-            RuntimeState.GeneralLogWriter.Writer(ex.ToString());
+            RuntimeState.MainLog.Writer(ex.ToString());
         }
         return new();
     }
@@ -94,12 +89,8 @@ internal sealed class SettingsProvider
         File.WriteAllText(SettingsPath, JsonSerializer.Serialize(Config, JsonOptions));
     }
 
-    public static void SaveConfig() => Save();
-
     /// <summary>
     /// Writes the config of the module whose namespace is given.
     /// </summary>
     public static void Save(string moduleNamespace) => ModuleConfigRegistry.Save(moduleNamespace);
-
-    public static void MarkChanged(string moduleNamespace) => Save(moduleNamespace);
 }

@@ -54,8 +54,4 @@ internal static class SocketHub
             finally { sending.Release(); }
         }
     }
-
-    public static Task SaveModuleConfigString(string module, Dictionary<string, object?> config) => Broadcast(module, config);
-
-    public static Task PublishStaticGameFilesAutoDownloadConfigUpdate(string module, Dictionary<string, object?> config) => Broadcast(module, config);
 }

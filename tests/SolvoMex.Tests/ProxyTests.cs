@@ -20,7 +20,7 @@ public class ProxyTests : IAsyncLifetime
     {
         await TestEnvironment.ResetAsync();
         await TestEnvironment.InitializeAsync();
-        port = SettingsProvider.GetConfig().LocalProxyPort;
+        port = SettingsProvider.Config.LocalProxyPort;
         await Program.ApplyProxySettings();
     }
 
@@ -140,7 +140,7 @@ public class ProxyTests : IAsyncLifetime
     {
         using var taken = new TcpListener(IPAddress.Loopback, TestEnvironment.FreePort());
         taken.Start();
-        SettingsProvider.GetConfig().LocalProxyPort = ((IPEndPoint)taken.LocalEndpoint).Port;
+        SettingsProvider.Config.LocalProxyPort = ((IPEndPoint)taken.LocalEndpoint).Port;
 
         await Program.ApplyProxySettings();
 

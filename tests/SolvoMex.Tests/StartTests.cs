@@ -17,13 +17,13 @@ public class StartTests
     public async Task SettingsAreSavedAndReadBack()
     {
         await TestEnvironment.ResetAsync();
-        SettingsProvider.GetConfig().NetworkLine = "osaka";
-        SettingsProvider.GetConfig().ModulesStatus.DmmAigis = ModuleStatus.Disable;
+        SettingsProvider.Config.NetworkLine = "osaka";
+        SettingsProvider.Config.ModulesStatus.DmmAigis = ModuleStatus.Disable;
         SettingsProvider.Save();
 
         TestEnvironment.ForgetSettings();
 
-        Assert.Equal("osaka", SettingsProvider.Current().NetworkLine);
+        Assert.Equal("osaka", SettingsProvider.Config.NetworkLine);
         Assert.Equal(ModuleStatus.Disable, SettingsProvider.GetModuleSettings().DmmAigis);
         Assert.Equal(ModuleStatus.Undefined, SettingsProvider.GetModuleSettings().KanColle);
     }
@@ -45,7 +45,7 @@ public class StartTests
     {
         await using var old = await maker::MakerServer.MakerServerApp.StartAsync(0, 0, Path.Combine(AppContext.BaseDirectory, "data.json"), "99.0");
         await TestEnvironment.ResetAsync();
-        SettingsProvider.GetConfig().ApiServer = old.ApiBase;
+        SettingsProvider.Config.ApiServer = old.ApiBase;
 
         var error = await Assert.ThrowsAsync<VersionTooOldException>(() => ServerClient.PreInitializeAppearance(CancellationToken.None));
 

@@ -44,8 +44,8 @@ internal static class TestEnvironment
         var stand = await Server;
         if (Directory.Exists(Predefine.dat)) Directory.Delete(Predefine.dat, true);
         ForgetSettings();
-        SettingsProvider.GetConfig().ApiServer = stand.ApiBase;
-        SettingsProvider.GetConfig().LocalProxyPort = FreePort();
+        SettingsProvider.Config.ApiServer = stand.ApiBase;
+        SettingsProvider.Config.LocalProxyPort = FreePort();
         RuntimeState.SetLogin(string.Empty, string.Empty, false, default);
         RuntimeState.ServerProfiles.Clear();
         return stand;

@@ -51,12 +51,12 @@ public class WindowTests
             return (ProxyLineInfo)main.FindControl<ComboBox>("ComboBox_ProxyLineList")!.SelectedItem!;
         }
 
-        SettingsProvider.GetConfig().NetworkLine = "osaka";
+        SettingsProvider.Config.NetworkLine = "osaka";
         Assert.Equal("Osaka", Chosen().Name);
 
-        SettingsProvider.GetConfig().NetworkLine = string.Empty;
+        SettingsProvider.Config.NetworkLine = string.Empty;
         Assert.Equal("Tokyo", Chosen().Name);
-        await StartTests.WaitUntil(() => SettingsProvider.GetConfig().NetworkLine == "tokyo");
+        await StartTests.WaitUntil(() => SettingsProvider.Config.NetworkLine == "tokyo");
     }
 
     [Fact]
@@ -85,7 +85,7 @@ public class WindowTests
     {
         await TestEnvironment.ResetAsync();
         await Program.ApplyProxySettings();
-        var port = SettingsProvider.GetConfig().LocalProxyPort;
+        var port = SettingsProvider.Config.LocalProxyPort;
         Assert.NotNull(RuntimeState.GoLocalCacheMitmManager);
 
         await (Task)typeof(Program).GetMethod("StopMitmServers", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null)!;
@@ -115,7 +115,7 @@ public class WindowTests
         await Program.ApplyProxySettings();
         var options = Window_GlobalOptions.Current;
         options.Show();
-        var oldPort = SettingsProvider.GetConfig().LocalProxyPort;
+        var oldPort = SettingsProvider.Config.LocalProxyPort;
         var box = Control<TextBox>(options, "TextBox_LocalPortValue");
         Control<Button>(options, "Button_ChangeLocalPort").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
         Assert.True(box.IsVisible);
@@ -124,7 +124,7 @@ public class WindowTests
         {
             box.Text = wrong;
             PressEnter(box);
-            Assert.Equal(oldPort, SettingsProvider.GetConfig().LocalProxyPort);
+            Assert.Equal(oldPort, SettingsProvider.Config.LocalProxyPort);
             Assert.True(box.IsVisible);
         }
 
@@ -132,7 +132,7 @@ public class WindowTests
         box.Text = newPort.ToString();
         PressEnter(box);
         await StartTests.WaitUntil(() => RuntimeState.GoLocalCacheMitmManager?.Port == newPort);
-        Assert.Equal(newPort, SettingsProvider.GetConfig().LocalProxyPort);
+        Assert.Equal(newPort, SettingsProvider.Config.LocalProxyPort);
         Assert.Equal(Global.Str.Local + newPort + Global.Str.ProxyScript, Control<TextBox>(options, "TextBox_PacAutoProxyScriptPath").Text);
         await StartTests.WaitUntil(() => !box.IsVisible);
 
@@ -141,7 +141,7 @@ public class WindowTests
             Control<Button>(options, "Button_ChangeLocalPort").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
             box.Text = edge.ToString();
             PressEnter(box);
-            Assert.Equal(edge, SettingsProvider.GetConfig().LocalProxyPort);
+            Assert.Equal(edge, SettingsProvider.Config.LocalProxyPort);
             await StartTests.WaitUntil(() => !box.IsVisible);
         }
         options.Hide();
@@ -166,9 +166,9 @@ public class WindowTests
         languages.SelectedItem = Lang.LanguageList["zh_CN"];
         Assert.Equal("退出", Application.Current!.Resources["Info_Exit"]);
 
-        SettingsProvider.GetConfig().LanguageCode = "xx_XX";
-        Assert.ThrowsAny<Exception>(SettingsProvider.SaveConfig);
-        Assert.Equal("zh_CN", SettingsProvider.GetConfig().LanguageCode);
+        SettingsProvider.Config.LanguageCode = "xx_XX";
+        Assert.ThrowsAny<Exception>(SettingsProvider.Save);
+        Assert.Equal("zh_CN", SettingsProvider.Config.LanguageCode);
         options.Hide();
     }
 

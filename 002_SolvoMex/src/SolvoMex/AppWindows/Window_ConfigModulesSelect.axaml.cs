@@ -50,7 +50,7 @@ public class Window_ConfigModulesSelect : Window
         var status = SettingsProvider.GetModuleSettings();
         foreach (var (name, box) in ModuleBoxes)
             ModulesStatus.FieldMap[name].SetValue(status, box.IsChecked == true ? ModuleStatus.Enable : ModuleStatus.Disable);
-        SettingsProvider.SaveConfig();
+        SettingsProvider.Save();
         isCancel = false;
         Close();
     }

@@ -177,13 +177,13 @@ public class Window_GlobalOptions : Window
     }
 
     /// <summary>
-    /// Unless RuntimeState.IsRunning is set, closing only hides the window and cancels, so the
+    /// Unless RuntimeState.Exiting is set, closing only hides the window and cancels, so the
     /// instance cached by Current stays reusable.
     /// </summary>
     private void Window_GlobalOptions_Closing(object sender, CancelEventArgs e)
     {
         //仅单实例通过
-        if (!RuntimeState.IsRunning)
+        if (!RuntimeState.Exiting)
         {
             Hide();
             e.Cancel = true;
@@ -277,7 +277,7 @@ public class Window_GlobalOptions : Window
                 try
                 {
                     Config.LanguageCode = languageInfo.Code;
-                    SettingsProvider.SaveConfig();
+                    SettingsProvider.Save();
                 }
                 catch (Exception ex)
                 {
@@ -354,7 +354,7 @@ public class Window_GlobalOptions : Window
                     if (outPort != Config.LocalProxyPort)
                     {
                         Config.LocalProxyPort = outPort;
-                        SettingsProvider.SaveConfig();
+                        SettingsProvider.Save();
                         await Bootstrapper.StopManaged();
                         await Program.ApplyProxySettings();
                         await Bootstrapper.StartManaged();
@@ -445,7 +445,7 @@ public class Window_GlobalOptions : Window
         if (WindowIsLoaded)
         {
             Config.EnhanceMediaAccel = CheckBox_EnhanceMediaAccel?.IsChecked ?? false;
-            SettingsProvider.SaveConfig();
+            SettingsProvider.Save();
         }
     }
 
@@ -456,7 +456,7 @@ public class Window_GlobalOptions : Window
             // The setting is saved before the prompt, so declining the restart keeps it stored but
             // applied only at the next start.
             Config.AllowRemoteConnection = CheckBox_AllowRemoteConnection?.IsChecked ?? false;
-            SettingsProvider.SaveConfig();
+            SettingsProvider.Save();
             var resultbox = await MessageBoxManager.Show(this, Lang.Get(Str.NeedRestart),
                 Lang.Get(Str.Kindness), MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.Yes);
             if (resultbox == MessageBoxResult.Yes)
@@ -471,7 +471,7 @@ public class Window_GlobalOptions : Window
         if (WindowIsLoaded)
         {
             Config.ShowModuleStatusBar = CheckBox_ShowModuleStatusBar?.IsChecked ?? false;
-            SettingsProvider.SaveConfig();
+            SettingsProvider.Save();
         }
     }
 
@@ -480,7 +480,7 @@ public class Window_GlobalOptions : Window
         if (WindowIsLoaded)
         {
             Config.ProxyUseSsl = CheckBox_ProxyUseSsl?.IsChecked ?? false;
-            SettingsProvider.SaveConfig();
+            SettingsProvider.Save();
         }
     }
 
@@ -489,7 +489,7 @@ public class Window_GlobalOptions : Window
         if (WindowIsLoaded)
         {
             Config.AutoUpdate = CheckBox_AutoUpdate?.IsChecked ?? false;
-            SettingsProvider.SaveConfig();
+            SettingsProvider.Save();
         }
     }
 }

@@ -166,7 +166,7 @@ namespace SolvoMex.AppWindows
 
                 foreach (var item in ComboBox_ProxyLineList.Items)
                 {
-                    if (item is ProxyLineInfo proxyLineInfo && proxyLineInfo.Note == SettingsProvider.GetInstance().NetworkLine)
+                    if (item is ProxyLineInfo proxyLineInfo && proxyLineInfo.Note == SettingsProvider.Config.NetworkLine)
                     {
                         ComboBox_ProxyLineList.SelectedItem = proxyLineInfo;
                         break;
@@ -203,7 +203,7 @@ namespace SolvoMex.AppWindows
             }
 
             if (Switch_TunMode != null)
-                Switch_TunMode.IsChecked = SettingsProvider.GetInstance().EnableTunMode;
+                Switch_TunMode.IsChecked = SettingsProvider.Config.EnableTunMode;
 
             //线程刷新界面
             Thread_RefreshUI = new Thread(Thread_RefreshUI_Working) { IsBackground = true };
@@ -232,7 +232,7 @@ namespace SolvoMex.AppWindows
         private void Window_Information_Closing(object? sender, CancelEventArgs e)
         {
             // 永不关闭
-            if (!RuntimeState.AppCloseing)
+            if (!RuntimeState.Exiting)
             {
                 GC.Collect();
                 e.Cancel = true;
@@ -365,7 +365,7 @@ namespace SolvoMex.AppWindows
 
                 if (ComboBox_ProxyLineList?.SelectedItem is ProxyLineInfo info)
                 {
-                    SettingsProvider.GetInstance().NetworkLine = info.Note;
+                    SettingsProvider.Config.NetworkLine = info.Note;
                     SettingsProvider.Save();
                 }
             }
@@ -386,12 +386,12 @@ namespace SolvoMex.AppWindows
 
             // Acts only when the switch differs from the stored value, so a click that leaves the
             // state unchanged does nothing.
-            if (EnableTunMode != SettingsProvider.GetInstance().EnableTunMode)
+            if (EnableTunMode != SettingsProvider.Config.EnableTunMode)
             {
-                SettingsProvider.GetInstance().EnableTunMode = EnableTunMode;
+                SettingsProvider.Config.EnableTunMode = EnableTunMode;
                 SettingsProvider.Save();
 
-                if (SettingsProvider.GetInstance().EnableTunMode)
+                if (SettingsProvider.Config.EnableTunMode)
                 {
                     // Any existing helper is stopped first, so only one is started and connected.
                     await Bootstrapper.KillSudoHelperProcessIfExists();

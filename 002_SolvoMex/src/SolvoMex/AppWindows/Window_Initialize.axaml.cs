@@ -93,7 +93,7 @@ public class Window_Initialize : Window
         }
         catch (Exception ex)
         {
-            RuntimeState.GeneralLogWriter.Writer(ex.ToString());
+            RuntimeState.MainLog.Writer(ex.ToString());
             await MessageBoxManager.Show(this, ex.Message, Lang.Get("MessageBox_Message_Error"), MessageBoxButton.OK,
                 MessageBoxImage.Error);
             await Program.RequestExitApplication();
@@ -179,7 +179,7 @@ public class Window_Initialize : Window
                 while (true)
                 {
                     // Checked on every attempt so an exit already under way ends the retries.
-                    if (RuntimeState.IsIllegalQuitApplication) return;
+                    if (RuntimeState.Exiting) return;
                     try
                     {
                         await ServerClient.PreInitializeAppearance(cancellationToken);
@@ -213,7 +213,7 @@ public class Window_Initialize : Window
             // name is returned.
             for (var i = 0; i < 5; i++)
             {
-                if (RuntimeState.IsIllegalQuitApplication) return;
+                if (RuntimeState.Exiting) return;
                 try
                 {
                     apiServerName = await ServerClient.GetAvailableNode();
@@ -234,7 +234,7 @@ public class Window_Initialize : Window
             }
             while (true)
             {
-                if (RuntimeState.IsIllegalQuitApplication) return;
+                if (RuntimeState.Exiting) return;
                 try
                 {
                     await ServerClient.InitializeAppearance(apiServerName);
@@ -263,7 +263,7 @@ public class Window_Initialize : Window
         }
         catch (Exception ex) when (ex is not VersionTooOldException)
         {
-            RuntimeState.GeneralLogWriter.Writer(ex.ToString());
+            RuntimeState.MainLog.Writer(ex.ToString());
             await Program.RequestExitApplication();
         }
     }

@@ -60,7 +60,7 @@ public class Window_StaticResourceCrc32Checker : Window
             if (task.IsCompletedSuccessfully) complete(true, task.Result.Good, task.Result.NeedDownload);
             else
             {
-                if (task.Exception != null) RuntimeState.GeneralLogWriter.Writer(task.Exception.ToString());
+                if (task.Exception != null) RuntimeState.MainLog.Writer(task.Exception.ToString());
                 complete(false, 0, null);
             }
         }, TaskScheduler.FromCurrentSynchronizationContext());

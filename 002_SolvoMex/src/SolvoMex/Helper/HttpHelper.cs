@@ -164,7 +164,7 @@ internal static class HttpHelper
         }
         catch (Exception ex)
         {
-            RuntimeState.GeneralLogWriter.DebugWriter(ex.ToString());
+            RuntimeState.MainLog.DebugWriter(ex.ToString());
         }
         stream?.Dispose();
         socket.Dispose();

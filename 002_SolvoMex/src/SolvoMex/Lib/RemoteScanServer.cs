@@ -56,7 +56,7 @@ namespace SolvoMex.Lib
                                 var ToSendByte = new List<byte>(Encoding.ASCII.GetBytes("SGDT"));
                                 // Port is cast to ushort, so the reply is always six bytes: the
                                 // four tag bytes then two port bytes in machine byte order.
-                                ToSendByte.AddRange(BitConverter.GetBytes((ushort)SettingsProvider.Current().LocalProxyPort));
+                                ToSendByte.AddRange(BitConverter.GetBytes((ushort)SettingsProvider.Config.LocalProxyPort));
                                 UdpObj?.Send(ToSendByte.ToArray(), ToSendByte.Count, sender);
                             }
                         }

@@ -18,15 +18,7 @@ internal sealed class ModuleConstants
 	/// <summary>
 	/// The file the cache check of the default game server keeps its results in.
 	/// </summary>
-	public static string DefaultGameServer = Path.Combine(ModuleDataPath, "GameCacheCheckSave.json");
+	public static string GameCacheCheckFile = Path.Combine(ModuleDataPath, "GameCacheCheckSave.json");
 
 	public static string GetConfigLocation() => ModuleConfigRegistry.GetConfigPath(typeof(ModuleConfig).Namespace!);
-}
-
-internal static class ConstString
-{
-	/// <summary>
-	/// The module's key, under which its page, files and config messages go.
-	/// </summary>
-	public const string DeserializeKey = ModuleConstants.ModuleKey;
 }

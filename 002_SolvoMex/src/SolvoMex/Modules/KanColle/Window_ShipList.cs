@@ -52,7 +52,7 @@ public partial class Window_ShipList : Window
     /// </summary>
     private void Window_ShipList_Closing(object sender, System.ComponentModel.CancelEventArgs e)
     {
-        if (!RuntimeState.isShutingdown)
+        if (!RuntimeState.Exiting)
         {
             Hide();
             e.Cancel = true;
