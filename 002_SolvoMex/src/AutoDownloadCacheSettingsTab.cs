@@ -45,16 +45,16 @@ sealed partial class AutoDownloadCacheSettingsTab : ModuleInfomationTabPageBase
         grid.ColumnDefinitions.Add(new(GridLength.Parse("*")));
         grid.ColumnDefinitions.Add(new(GridLength.Auto));
 
-        var ww = new WrapPanel() { HorizontalAlignment = HorizontalAlignment.Stretch };
+        var checkBoxPanel = new WrapPanel() { HorizontalAlignment = HorizontalAlignment.Stretch };
 
-        grid.Children.Add(ww);
+        grid.Children.Add(checkBoxPanel);
 
-        CheckBox_EnableAutoDownloadCache = AddControl<CheckBox>(ww);
-        CheckBox_EnableLocalCache = AddControl<CheckBox>(ww);
-        CheckBox_LocalHack_UseFullBook = AddControl<CheckBox>(ww);
+        CheckBox_EnableAutoDownloadCache = AddControl<CheckBox>(checkBoxPanel);
+        CheckBox_EnableLocalCache = AddControl<CheckBox>(checkBoxPanel);
+        CheckBox_LocalHack_UseFullBook = AddControl<CheckBox>(checkBoxPanel);
         // The 2x checkbox comes from its own factory rather than AddControl, so its wiring differs
         // from the three checkboxes before it.
-        CheckBox_UseGameScreen2x = CreateUseGameScreen2xConfigCheckBox(ww);
+        CheckBox_UseGameScreen2x = CreateUseGameScreen2xConfigCheckBox(checkBoxPanel);
 
         Button_DeleteLocalCache = AddControl<Button>(grid);
         Button_DeleteLocalCache.VerticalAlignment = VerticalAlignment.Top;

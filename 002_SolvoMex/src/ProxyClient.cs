@@ -54,16 +54,16 @@ internal sealed partial class ProxyClient : HttpResponses
         var reqheader = new Dictionary<string, StringValues>(context.GetHeaders(), StringComparer.OrdinalIgnoreCase);
         URL = GetRequestURL(URL, reqheader);
         ProxyTarget config = ProxyTarget.None;
-        (bool nextLoop, Uri uRL, ProxyTarget cfg) taskLoop = (false, URL, config);
+        (bool nextLoop, Uri requestUri, ProxyTarget cfg) taskLoop = (false, URL, config);
         var modifyResHeader = new Dictionary<string, string>();
         var extra = new Dictionary<HeaderKey, string>();
         foreach (ResourceHandler module in RuntimeState.ServerProfiles.Values)
         {
-            taskLoop = await module.ProcessClientConnectionAsync(httpContext, context, taskLoop.uRL, reqheader, modifyResHeader, taskLoop.cfg, extra);
+            taskLoop = await module.ProcessClientConnectionAsync(httpContext, context, taskLoop.requestUri, reqheader, modifyResHeader, taskLoop.cfg, extra);
             if (taskLoop.nextLoop) return;
         }
 
-        URL = taskLoop.uRL;
+        URL = taskLoop.requestUri;
         config = taskLoop.cfg;
 
         if (config == ProxyTarget.None) config = ProxyLineRegistry.GetConfig(URL);
@@ -253,13 +253,13 @@ internal sealed partial class ProxyClient : HttpResponses
             if (respHeaders.TryGetValue(StringDecoder.Decode(-2123403269), out var ce))
                 contentEncoding = ce.ToString();
 
-            string otSvrFl = string.Empty;
-            if (extra.TryGetValue(HeaderKey.ServerFilter, out var svrFl))
+            string serverFilter = string.Empty;
+            if (extra.TryGetValue(HeaderKey.ServerFilter, out var filter))
             {
-                if (!string.IsNullOrEmpty(svrFl))
-                    otSvrFl = svrFl;
+                if (!string.IsNullOrEmpty(filter))
+                    serverFilter = filter;
                 else
-                    otSvrFl = StringDecoder.Decode(-2123410693);
+                    serverFilter = StringDecoder.Decode(-2123410693);
             }
 
             string hideHead = string.Empty;
@@ -267,7 +267,7 @@ internal sealed partial class ProxyClient : HttpResponses
                 if (!string.IsNullOrEmpty(hh))
                     hideHead = hh;
 
-            System.IO.Stream resp_stream = null!;
+            System.IO.Stream bodyStream = null!;
 
             if (!isResumeRequest)
             {
@@ -288,7 +288,7 @@ internal sealed partial class ProxyClient : HttpResponses
                     }
                 }
 
-                didModifyGameHttps = (config != ProxyTarget.None || !string.IsNullOrEmpty(otSvrFl))
+                didModifyGameHttps = (config != ProxyTarget.None || !string.IsNullOrEmpty(serverFilter))
                                       && (respHeaders.ContainsKey(StringDecoder.Decode(-2123403553))
                                       && respHeaders.TryGetValue(StringDecoder.Decode(-2123403553), out var itur)
                                       && itur.ToString().IndexOf(StringDecoder.Decode(-2123400035)) > -1);
@@ -369,7 +369,7 @@ internal sealed partial class ProxyClient : HttpResponses
 
                 // 获取响应内容流并处理content-encoding
                 var respStream = await response.Content.ReadAsStreamAsync();
-                resp_stream = HttpHelper.GetStreamByContentEncoding(respStream, contentEncoding);
+                bodyStream = HttpHelper.GetStreamByContentEncoding(respStream, contentEncoding);
 
                 if (!didRedirect)
                 {
@@ -385,55 +385,53 @@ internal sealed partial class ProxyClient : HttpResponses
                 }
 
                 var respStream = await response.Content.ReadAsStreamAsync();
-                resp_stream = HttpHelper.GetStreamByContentEncoding(respStream, contentEncoding);
+                bodyStream = HttpHelper.GetStreamByContentEncoding(respStream, contentEncoding);
             }
-
-            Stream newStream = resp_stream;
 
             try
             {
-                byte[]? fnl_res_str = null;
+                byte[]? responseBody = null;
 
                 // Kept across a resume, so the resumed bytes are added to the first pass's.
                 if (didRedirect)
                     memoryStream ??= new MemoryStream();
-                byte[] buffer1 = new byte[20480];
-                int num1 = 0;
-                int qtylen = 0;
-                qtylen = newStream.Read(buffer1, num1, buffer1.Length - num1);
+                byte[] buffer = new byte[20480];
+                int heldLength = 0;
+                int readLength = 0;
+                readLength = bodyStream.Read(buffer, heldLength, buffer.Length - heldLength);
 
-                while (qtylen > 0)
+                while (readLength > 0)
                 {
-                    didReadLength += qtylen;
+                    didReadLength += readLength;
 
                     if (xorStreamHeader && !didGameChunkedHandled)
                     {
-                        if (qtylen + num1 > 3)
+                        if (readLength + heldLength > 3)
                         {
-                            buffer1[0] = (byte)(buffer1[0] ^ 0x53);
-                            buffer1[1] = (byte)(buffer1[1] ^ 0x54);
-                            buffer1[2] = (byte)(buffer1[2] ^ 0x4c);
-                            buffer1[3] = (byte)(buffer1[3] ^ 0x4e);
-                            qtylen = qtylen + num1;
-                            num1 = 0;
+                            buffer[0] = (byte)(buffer[0] ^ 0x53);
+                            buffer[1] = (byte)(buffer[1] ^ 0x54);
+                            buffer[2] = (byte)(buffer[2] ^ 0x4c);
+                            buffer[3] = (byte)(buffer[3] ^ 0x4e);
+                            readLength = readLength + heldLength;
+                            heldLength = 0;
                             didGameChunkedHandled = true;
                         }
                         else
                         {
-                            num1 = num1 + qtylen;
-                            qtylen = newStream.Read(buffer1, num1, buffer1.Length - num1);
-                            if (qtylen > 0) continue;
-                            qtylen = qtylen + num1;
-                            num1 = 0;
+                            heldLength = heldLength + readLength;
+                            readLength = bodyStream.Read(buffer, heldLength, buffer.Length - heldLength);
+                            if (readLength > 0) continue;
+                            readLength = readLength + heldLength;
+                            heldLength = 0;
                             didGameChunkedHandled = true;
                         }
                     }
 
-                    await WriteResponseData(httpContext, memoryStream, buffer1, 0, qtylen);
+                    await WriteResponseData(httpContext, memoryStream, buffer, 0, readLength);
 
                     if (memoryStream != null) memoryStream.Flush();
 
-                    qtylen = newStream.Read(buffer1, num1, buffer1.Length - num1);
+                    readLength = bodyStream.Read(buffer, heldLength, buffer.Length - heldLength);
                 }
 
                 if (didReadLength < contentLength && resumePartial && context.GetMode() == ProxyMode.Get)
@@ -455,35 +453,35 @@ internal sealed partial class ProxyClient : HttpResponses
                         if (PackedStream.Unpack(memoryStream) is MemoryStream realMs)
                             memoryStream = realMs;
                     }
-                    fnl_res_str = memoryStream.ToArray();
+                    responseBody = memoryStream.ToArray();
                     if (didGameFileChunked)
                     {
-                        if (fnl_res_str.Length > 3)
+                        if (responseBody.Length > 3)
                         {
-                            fnl_res_str[0] = (byte)(fnl_res_str[0] ^ 0x53);
-                            fnl_res_str[1] = (byte)(fnl_res_str[1] ^ 0x54);
-                            fnl_res_str[2] = (byte)(fnl_res_str[2] ^ 0x4c);
-                            fnl_res_str[3] = (byte)(fnl_res_str[3] ^ 0x4e);
+                            responseBody[0] = (byte)(responseBody[0] ^ 0x53);
+                            responseBody[1] = (byte)(responseBody[1] ^ 0x54);
+                            responseBody[2] = (byte)(responseBody[2] ^ 0x4c);
+                            responseBody[3] = (byte)(responseBody[3] ^ 0x4e);
                         }
-                        fnl_res_str = Tools.UnGzip(fnl_res_str);
+                        responseBody = Tools.UnGzip(responseBody);
                     }
-                    context.ModifyResponse(ref fnl_res_str);
+                    context.ModifyResponse(ref responseBody);
 
                     if (didModifyGameHttps)
                     {
-                        if (!string.IsNullOrEmpty(otSvrFl))
+                        if (!string.IsNullOrEmpty(serverFilter))
                         {
-                            if (otSvrFl.Length > 1 && otSvrFl[0] == '#')
-                                fnl_res_str = HtmlRewriter.RewriteHtml(fnl_res_str, hideHead, otSvrFl[1..], string.Empty);
-                            else if (otSvrFl.Length > 1 && otSvrFl[0] == '.')
-                                fnl_res_str = HtmlRewriter.RewriteHtml(fnl_res_str, hideHead, string.Empty, otSvrFl[1..]);
+                            if (serverFilter.Length > 1 && serverFilter[0] == '#')
+                                responseBody = HtmlRewriter.RewriteHtml(responseBody, hideHead, serverFilter[1..], string.Empty);
+                            else if (serverFilter.Length > 1 && serverFilter[0] == '.')
+                                responseBody = HtmlRewriter.RewriteHtml(responseBody, hideHead, string.Empty, serverFilter[1..]);
                             else
-                                fnl_res_str = HtmlRewriter.RewriteHtml(fnl_res_str, hideHead, string.Empty, string.Empty);
+                                responseBody = HtmlRewriter.RewriteHtml(responseBody, hideHead, string.Empty, string.Empty);
                         }
                     }
 
-                    resheader[StringDecoder.Decode(-2123407006)] = fnl_res_str.Length.ToString();
-                    await SendHttpResponse(httpContext, (int)response.StatusCode, null, resheader, fnl_res_str);
+                    resheader[StringDecoder.Decode(-2123407006)] = responseBody.Length.ToString();
+                    await SendHttpResponse(httpContext, (int)response.StatusCode, null, resheader, responseBody);
                 }
 
                 if (memoryStream != null)
@@ -491,25 +489,24 @@ internal sealed partial class ProxyClient : HttpResponses
                     try { memoryStream.Dispose(); } catch { }
                     memoryStream = null;
                 }
-                fnl_res_str = null;
+                responseBody = null;
                 memoryStream = null;
-                buffer1 = null!;
+                buffer = null!;
             }
             finally
             {
-                newStream?.Dispose();
+                bodyStream?.Dispose();
                 response?.Dispose();
             }
-            newStream = null!;
             break;
         }
     }
     #endregion ProxyVoid
 
     #region RunStatusReport
-    private static async Task<bool> RunStatusReport(Microsoft.AspNetCore.Http.HttpContext context, HttpRequestInfo httpContext)
+    private static async Task<bool> RunStatusReport(Microsoft.AspNetCore.Http.HttpContext context, HttpRequestInfo request)
     {
-        var URL = new Uri(httpContext.GetUrl());
+        var URL = new Uri(request.GetUrl());
 
         if (URL.AbsolutePath == StringDecoder.Decode(-2123411422))
         {
@@ -574,7 +571,7 @@ internal sealed partial class ProxyClient : HttpResponses
             {
                 [StringDecoder.Decode(-2123406274)] = StringDecoder.Decode(-2123411267),
                 [StringDecoder.Decode(-2123406254)] = StringDecoder.Decode(-2123411267),
-                [StringDecoder.Decode(-2123406260)] = httpContext.GetHeaders().TryGetValue(StringDecoder.Decode(-2123406241), out var origin) ? origin.ToString() : StringDecoder.Decode(-2123409887)
+                [StringDecoder.Decode(-2123406260)] = request.GetHeaders().TryGetValue(StringDecoder.Decode(-2123406241), out var origin) ? origin.ToString() : StringDecoder.Decode(-2123409887)
             };
             if (URL.Scheme == StringDecoder.Decode(-2123407167))
             {
@@ -605,7 +602,7 @@ internal sealed partial class ProxyClient : HttpResponses
             {
                 [StringDecoder.Decode(-2123406274)] = StringDecoder.Decode(-2123411267),
                 [StringDecoder.Decode(-2123406254)] = StringDecoder.Decode(-2123411267),
-                [StringDecoder.Decode(-2123406260)] = httpContext.GetHeaders().TryGetValue(StringDecoder.Decode(-2123406241), out var origin) ? origin.ToString() : StringDecoder.Decode(-2123409887)
+                [StringDecoder.Decode(-2123406260)] = request.GetHeaders().TryGetValue(StringDecoder.Decode(-2123406241), out var origin) ? origin.ToString() : StringDecoder.Decode(-2123409887)
             };
             if (URL.Scheme == StringDecoder.Decode(-2123407167))
             {
@@ -695,13 +692,13 @@ internal sealed partial class ProxyClient : HttpResponses
     #endregion ConnectThroughLine
 
     #region RunStaticResource
-    private static async Task<bool> RunStaticResource(Microsoft.AspNetCore.Http.HttpContext context, HttpRequestInfo httpContext)
+    private static async Task<bool> RunStaticResource(Microsoft.AspNetCore.Http.HttpContext context, HttpRequestInfo request)
     {
         try
         {
             if (!context.Request.IsHttps)
             {
-                if (httpContext.GetPath() == StringDecoder.Decode(-2123407155))
+                if (request.GetPath() == StringDecoder.Decode(-2123407155))
                 {
                     var page = ResourceHelper.GetResourceBytes(StringDecoder.Decode(-2123410886));
                     if (page != null)
@@ -709,7 +706,7 @@ internal sealed partial class ProxyClient : HttpResponses
                     return true;
                 }
 
-                if (httpContext.GetPath() == StringDecoder.Decode(-2123410866) || httpContext.GetPath() == StringDecoder.Decode(-2123410839))
+                if (request.GetPath() == StringDecoder.Decode(-2123410866) || request.GetPath() == StringDecoder.Decode(-2123410839))
                 {
                     var certificate = CertificateFactory.GetRootCertificate();
                     if (certificate == null)
@@ -718,14 +715,14 @@ internal sealed partial class ProxyClient : HttpResponses
                     }
                     else
                     {
-                        if (System.IO.Path.GetExtension(httpContext.GetPath()) == StringDecoder.Decode(-2123410985))
+                        if (System.IO.Path.GetExtension(request.GetPath()) == StringDecoder.Decode(-2123410985))
                             certificate = Encoding.ASCII.GetBytes(StringDecoder.Decode(-2123411006) + Convert.ToBase64String(certificate) + StringDecoder.Decode(-2123410970));
                         await SendHttpResponse(context, 200, StringDecoder.Decode(-2123411192), null, certificate);
                     }
                     return true;
                 }
 
-                if (httpContext.GetPath() == StringDecoder.Decode(-2123429638))
+                if (request.GetPath() == StringDecoder.Decode(-2123429638))
                 {
                     string host = context.Request.Host.Host;
                     var resbytes = Encoding.UTF8.GetBytes(ProxyLineRegistry.GetPacScript(host, 0));
@@ -734,7 +731,7 @@ internal sealed partial class ProxyClient : HttpResponses
                 }
             }
 
-            var URL = new Uri(httpContext.GetUrl());
+            var URL = new Uri(request.GetUrl());
             if (URL.AbsolutePath == StringDecoder.Decode(-2123411124))
                 return false;
 
@@ -745,7 +742,7 @@ internal sealed partial class ProxyClient : HttpResponses
                 {
                     [StringDecoder.Decode(-2123406274)] = StringDecoder.Decode(-2123411267),
                     [StringDecoder.Decode(-2123406254)] = StringDecoder.Decode(-2123411267),
-                    [StringDecoder.Decode(-2123406260)] = httpContext.GetHeaders().TryGetValue(StringDecoder.Decode(-2123406241), out var origin) ? origin.ToString() : StringDecoder.Decode(-2123409887)
+                    [StringDecoder.Decode(-2123406260)] = request.GetHeaders().TryGetValue(StringDecoder.Decode(-2123406241), out var origin) ? origin.ToString() : StringDecoder.Decode(-2123409887)
                 };
                 if (URL.Scheme == StringDecoder.Decode(-2123407167))
                     resheader[StringDecoder.Decode(-2123409894)] = StringDecoder.Decode(-2123399514);
@@ -792,22 +789,22 @@ internal sealed partial class ProxyClient : HttpResponses
     #endregion RunStaticResource
 
     #region RunOption
-    private static async Task<bool> RunOption(Microsoft.AspNetCore.Http.HttpContext context, HttpRequestInfo httpContext)
+    private static async Task<bool> RunOption(Microsoft.AspNetCore.Http.HttpContext context, HttpRequestInfo request)
     {
-        var URL = new Uri(httpContext.GetUrl());
+        var URL = new Uri(request.GetUrl());
         if (URL.AbsolutePath == StringDecoder.Decode(-2123411422) || URL.AbsolutePath == StringDecoder.Decode(-2123411096))
         {
             var resheader = new Dictionary<string, StringValues>(StringComparer.OrdinalIgnoreCase)
             {
-                [StringDecoder.Decode(-2123406260)] = httpContext.GetHeaders().TryGetValue(StringDecoder.Decode(-2123406241), out var origin) ? origin.ToString() : StringDecoder.Decode(-2123409887),
+                [StringDecoder.Decode(-2123406260)] = request.GetHeaders().TryGetValue(StringDecoder.Decode(-2123406241), out var origin) ? origin.ToString() : StringDecoder.Decode(-2123409887),
                 [StringDecoder.Decode(-2123410191)] = StringDecoder.Decode(-2123410206)
             };
             if (URL.Scheme == StringDecoder.Decode(-2123407167))
                 resheader[StringDecoder.Decode(-2123409894)] = StringDecoder.Decode(-2123399514);
 
-            if (httpContext.GetHeaders().TryGetValue(StringDecoder.Decode(-2123409844), out var acl))
+            if (request.GetHeaders().TryGetValue(StringDecoder.Decode(-2123409844), out var acl))
                 resheader[StringDecoder.Decode(-2123409879)] = acl.ToString();
-            if (httpContext.GetHeaders().TryGetValue(StringDecoder.Decode(-2123410057), out var acm))
+            if (request.GetHeaders().TryGetValue(StringDecoder.Decode(-2123410057), out var acm))
                 resheader[StringDecoder.Decode(-2123410092)] = acm.ToString();
 
             await SendHttpResponse(context, 204, null, resheader, null);

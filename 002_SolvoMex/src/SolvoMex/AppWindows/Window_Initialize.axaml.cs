@@ -63,7 +63,7 @@ public class Window_Initialize : Window
 
     private void BindUiEvent()
     {
-        Loaded += (sender, e) => Window_Information_Load();
+        Loaded += (sender, e) => Window_Initialize_Load();
         if(Button_Cancel != null) Button_Cancel.Click += Button_Cancel_Click;
         Closed += Window_Initialize_Closed;
     }
@@ -74,7 +74,7 @@ public class Window_Initialize : Window
         AvaloniaXamlLoader.Load(this);
     }
 
-    private void Window_Information_Load()
+    private void Window_Initialize_Load()
     {
         // Runs on the UI thread, so it can update the controls while Initialize sets the shared
         // flags. It polls every 500 ms.
