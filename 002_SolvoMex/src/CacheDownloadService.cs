@@ -82,7 +82,7 @@ internal sealed partial class CacheDownloadService
 
             foreach (KeyValuePair<CacheCategory, List<BackgroundResourceDownloader>> pair in finished)
             {
-                ModuleStaticData.fad()[pair.Key] += pair.Value.Count;
+                ModuleStaticData.GetDownloadedCount()[pair.Key] += pair.Value.Count;
 
                 foreach (BackgroundResourceDownloader downloader in pair.Value)
                     completedFiles.Add(downloader._LocalFilePath);
@@ -94,7 +94,7 @@ internal sealed partial class CacheDownloadService
             // rewriting the save after every download.
             if (completedFiles.Count >= 100)
             {
-                GameCacheCheckSave checkSave = new GameCacheCheckSave(ModuleConstants.eoa);
+                GameCacheCheckSave checkSave = new GameCacheCheckSave(ModuleConstants.GameCacheCheckFile);
                 checkSave.Load();
 
                 foreach (string path in completedFiles)
@@ -127,9 +127,9 @@ internal sealed partial class CacheDownloadService
 
                     // The previous save is only read; a fresh save is rebuilt from scratch so
                     // entries for vanished files drop out.
-                    GameCacheCheckSave previousSave = new GameCacheCheckSave(ModuleConstants.eoa);
+                    GameCacheCheckSave previousSave = new GameCacheCheckSave(ModuleConstants.GameCacheCheckFile);
                     previousSave.Load();
-                    GameCacheCheckSave currentSave = new GameCacheCheckSave(ModuleConstants.eoa);
+                    GameCacheCheckSave currentSave = new GameCacheCheckSave(ModuleConstants.GameCacheCheckFile);
                     currentSave.New();
 
                     if (ModuleStaticData.ers().Count > 0)
@@ -258,7 +258,7 @@ internal sealed partial class CacheDownloadService
                         currentSave.Save();
 
                         foreach (KeyValuePair<CacheCategory, long> pair in readyCounts)
-                            ModuleStaticData.fad()[pair.Key] = pair.Value;
+                            ModuleStaticData.GetDownloadedCount()[pair.Key] = pair.Value;
                     }
 
                     // Set only on success; a failed check retries on the next loop after the 10
@@ -292,8 +292,8 @@ internal sealed partial class CacheDownloadService
                 int limit = maxThreadCount;
 
                 // A queue with pending items overrides the configured parallel limit.
-                if (arv() && exl().PendingItems.Count > 0)
-                    limit = exl().MaxParallel;
+                if (arv() && GetQueueOptions().PendingItems.Count > 0)
+                    limit = GetQueueOptions().MaxParallel;
 
                 if (activeDownloaders.Count < limit)
                 {

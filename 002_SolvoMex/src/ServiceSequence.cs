@@ -13,14 +13,14 @@ internal sealed partial class ServiceSequence
       /// </summary>
       public ServiceEnumerator(List<object> items, IServiceProvider services)
       {
-        auy = items;
-        auz = services;
+        this.items = items;
+        serviceProvider = services;
       }
 
       /// <summary>
       /// Returns whatever the enumerator last stored, null before any move.
       /// </summary>
-      public object Current => avc;
+      public object Current => current;
     }
   }
 }

@@ -45,15 +45,15 @@ internal class GameCacheDownloaderHelper
 	/// </summary>
 	public static List<BackgroundResourceDownloader> CleanDownloaderList(List<BackgroundResourceDownloader> DownloaderList, int DownloaderTimeout, Lock ThreadLocker_NeedDownloadResource, Dictionary<string, DownloadResourceInfo> NeedDownloadResource)
 	{
-		List<BackgroundResourceDownloader> list = new List<BackgroundResourceDownloader>();
+		List<BackgroundResourceDownloader> resolvedDownloaders = new List<BackgroundResourceDownloader>();
 		if (DownloaderList.Count > 0)
 		{
-			List<BackgroundResourceDownloader> list2 = new List<BackgroundResourceDownloader>();
+			List<BackgroundResourceDownloader> collectedDownloaders = new List<BackgroundResourceDownloader>();
 			foreach (BackgroundResourceDownloader Downloader in DownloaderList)
 			{
 				// A downloader is collected when its worker thread has ended or no data arrived
 				// for more than DownloaderTimeout minutes.
-				if (!Downloader.WorkThreadRunning || (DateTime.Now - Downloader.LastGetDataTime).TotalMinutes > (double)DownloaderTimeout)
+				if (!Downloader.WorkThreadRunning || (DateTime.Now - Downloader.LastGetDataTime).TotalMinutes > DownloaderTimeout)
 				{
 					// Stop failures are swallowed so one faulty downloader cannot keep the rest
 					// from being collected.
@@ -64,7 +64,7 @@ internal class GameCacheDownloaderHelper
 					catch
 					{
 					}
-					list2.Add(Downloader);
+					collectedDownloaders.Add(Downloader);
 					// Only finished or missing files leave the pending list; stalled partial
 					// downloads stay pending so they can be requested again.
 					if (System.IO.File.Exists(Downloader._LocalFilePath) || Downloader.FileNotFound)
@@ -73,18 +73,18 @@ internal class GameCacheDownloaderHelper
 						{
 							NeedDownloadResource.Remove(Downloader.DownloaderObjectKey);
 						}
-						list.Add(Downloader);
+						resolvedDownloaders.Add(Downloader);
 					}
 				}
 			}
 			// Removal happens after the loop because changing a List while enumerating it throws.
-			foreach (BackgroundResourceDownloader item in list2)
+			foreach (BackgroundResourceDownloader item in collectedDownloaders)
 			{
 				DownloaderList.Remove(item);
 			}
-			list2.Clear();
+			collectedDownloaders.Clear();
 		}
-		return list;
+		return resolvedDownloaders;
 	}
 
 	public static void HandleUrlAndHeaderByDownloadProxyServer(DownloadProxyConfig DownloadProxyServer, ref Uri url, Dictionary<string, StringValues> RequestHeaders, Dictionary<string, string> ResponseSetExHeaders, UrlRewriteMode PermanentCacheType = UrlRewriteMode.None, string PermanentCacheKey = "")
@@ -95,9 +95,9 @@ internal class GameCacheDownloaderHelper
 			{
 				if (!DownloadProxyServer.UserName.StartsWith("/" + Config.QueryServerPath + "/"))
 				{
-					// Works on the result of aam() so the prefixed UserName is not written into
+					// Works on the result of Clone() so the prefixed UserName is not written into
 					// the caller's config.
-					DownloadProxyServer = DownloadProxyServer.aam();
+					DownloadProxyServer = DownloadProxyServer.Clone();
 					if (PermanentCacheType == UrlRewriteMode.Normal)
 					{
 						DownloadProxyServer.UserName = "/" + Config.QueryServerPath + "/" + DownloadProxyServer.UserName;
@@ -124,8 +124,7 @@ internal class GameCacheDownloaderHelper
 				// Appends with "?" when the query is empty, otherwise "&".
 				text = text + (string.IsNullOrEmpty(text) ? "?" : "&") + Config.QueryServerPermanentKey + "=" + WebUtility.UrlEncode(PermanentCacheKey);
 			}
-			string url2 = DownloadProxyServer.aam(url.AbsolutePath, text);
-			url = new Uri(url2);
+			url = new Uri(DownloadProxyServer.BuildUrl(url.AbsolutePath, text));
 			RequestHeaders.Remove("Host");
 			RequestHeaders.Remove("Origin");
 			if (RequestHeaders.TryGetValue("Referer", out var value))
