@@ -58,8 +58,8 @@ internal sealed partial class CacheDownloadManager
                         }
                         DateTime dateTimeStart = new(1970, 1, 1);
                         long cachedCount = 0;
-                        List<DownloadResourceInfo> dList = [.. ModuleStaticData.GetLatestManifestList().Values];
-                        foreach (var d in dList)
+                        List<DownloadResourceInfo> manifest = [.. ModuleStaticData.GetLatestManifestList().Values];
+                        foreach (var d in manifest)
                         {
                             bool isFileExist = false;
                             string path = Path.Combine(ModuleConstants.UserGameCacheDir, d.Md5.TrimStart('/'));
@@ -144,7 +144,7 @@ internal sealed partial class CacheDownloadManager
                         // records for files no longer in the manifest are dropped.
                         gameCacheCheckSaveTemp.Save();
 
-                        dList = null;
+                        manifest = null;
                     }
 
                     // Set only after a successful pass; on failure the refresh is retried on the

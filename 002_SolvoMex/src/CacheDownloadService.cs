@@ -78,7 +78,7 @@ internal sealed partial class CacheDownloadService
         {
             // Collects finished downloaders grouped by category; their counts are added to the
             // ready totals.
-            Dictionary<CacheCategory, List<BackgroundResourceDownloader>> finished = arv(activeDownloaders, 2, PendingDownloads);
+            Dictionary<CacheCategory, List<BackgroundResourceDownloader>> finished = GroupDownloadersByType(activeDownloaders, 2, PendingDownloads);
 
             foreach (KeyValuePair<CacheCategory, List<BackgroundResourceDownloader>> pair in finished)
             {
@@ -118,12 +118,12 @@ internal sealed partial class CacheDownloadService
 
             // Full recheck runs at most every two hours, and only when caching or auto download is
             // enabled.
-            if (RuntimeState.aqz() && (ModuleConfig.AutoDownloadCache || ModuleConfig.UseLocalCache) && (DateTime.Now - lastFullCheck).TotalHours > 2.0)
+            if (RuntimeState.CheckAllLocalDataExist() && (ModuleConfig.AutoDownloadCache || ModuleConfig.UseLocalCache) && (DateTime.Now - lastFullCheck).TotalHours > 2.0)
             {
                 try
                 {
-                    await TaskRunner.bmv();
-                    await CacheLoader.xg();
+                    await TaskRunner.UpdateDownloadAllCacheJsonAsync();
+                    await CacheLoader.UpdateDownloadAllCacheJsonAsync();
 
                     // The previous save is only read; a fresh save is rebuilt from scratch so
                     // entries for vanished files drop out.
@@ -132,7 +132,7 @@ internal sealed partial class CacheDownloadService
                     GameCacheCheckSave currentSave = new GameCacheCheckSave(ModuleConstants.GameCacheCheckFile);
                     currentSave.New();
 
-                    if (ModuleStaticData.ers().Count > 0)
+                    if (ModuleStaticData.GetGameCacheList().Count > 0)
                     {
                         using (DownloadLock.EnterScope())
                         {
@@ -143,10 +143,10 @@ internal sealed partial class CacheDownloadService
 
                         Dictionary<CacheCategory, long> readyCounts = new Dictionary<CacheCategory, long>();
 
-                        foreach (CacheCategory category in ModuleStaticData.ers().Keys)
+                        foreach (CacheCategory category in ModuleStaticData.GetGameCacheList().Keys)
                         {
                             long readyCount = 0L;
-                            List<DownloadResourceInfo> resources = ModuleStaticData.ers()[category].Values.ToList();
+                            List<DownloadResourceInfo> resources = ModuleStaticData.GetGameCacheList()[category].Values.ToList();
 
                             foreach (DownloadResourceInfo resource in resources)
                             {
@@ -158,8 +158,8 @@ internal sealed partial class CacheDownloadService
                                 }
 
                                 bool valid = false;
-                                string localPath = Path.Combine(ModuleConstants.enz, Tools.FormatLocalPath(resource.Md5, true));
-                                string cachePath = Path.Combine(ModuleConstants.enz, Tools.FormatLocalPath(CacheLoader.xg(resource.Md5), true));
+                                string localPath = Path.Combine(ModuleConstants._localDataRoot, Tools.FormatLocalPath(resource.Md5, true));
+                                string cachePath = Path.Combine(ModuleConstants._localDataRoot, Tools.FormatLocalPath(CacheLoader.TrimParam(resource.Md5), true));
 
                                 // A matching entry in the previous save skips hashing the file
                                 // entirely.
@@ -292,7 +292,7 @@ internal sealed partial class CacheDownloadService
                 int limit = maxThreadCount;
 
                 // A queue with pending items overrides the configured parallel limit.
-                if (arv() && GetQueueOptions().PendingItems.Count > 0)
+                if (HasQueueOptions() && GetQueueOptions().PendingItems.Count > 0)
                     limit = GetQueueOptions().MaxParallel;
 
                 if (activeDownloaders.Count < limit)
@@ -301,7 +301,7 @@ internal sealed partial class CacheDownloadService
                     {
                         foreach (DownloadResourceInfo item in queue)
                         {
-                            arv(item);
+                            PushResourceTask(item);
 
                             // Stops starting new downloaders once the limit is reached; the rest
                             // wait for a later pass.

@@ -47,10 +47,10 @@ internal sealed partial class CacheDownloadWorker
             // Finished downloads are counted per group and their local paths are queued here.
             // Their hashes are written in batches rather than once per file.
             var taskDic = GroupDownloadersByType(_listDownloader, 2, PendingResources);
-            foreach (var em in taskDic)
+            foreach (var pair in taskDic)
             {
-                ModuleStaticData.GetDownloadedCount()[em.Key] += em.Value.Count;
-                foreach (var task in em.Value)
+                ModuleStaticData.GetDownloadedCount()[pair.Key] += pair.Value.Count;
+                foreach (var task in pair.Value)
                     listGameCacheFile.Add(task._LocalFilePath);
             }
 
@@ -61,8 +61,8 @@ internal sealed partial class CacheDownloadWorker
             // pass.
             if (listGameCacheFile.Count >= 100)
             {
-                var gcs = new GameCacheCheckSave(ModuleConstants.GameCacheCheckFile);
-                gcs.Load();
+                var checkSave = new GameCacheCheckSave(ModuleConstants.GameCacheCheckFile);
+                checkSave.Load();
 
                 foreach (var path in listGameCacheFile)
                 {
@@ -73,10 +73,10 @@ internal sealed partial class CacheDownloadWorker
                     // The timestamp is whole seconds since the Unix epoch, built from the UTC
                     // write time. Convert.ToUInt32 throws for a time before 1970. The (int) cast
                     // on the length wraps for files of 2 GiB or more.
-                    gcs.Set(path, (int)fi.Length, Convert.ToUInt32((fi.LastWriteTimeUtc - new DateTime(1970, 1, 1)).TotalSeconds), GameCacheCheckSave.HashType.MD5, hash);
+                    checkSave.Set(path, (int)fi.Length, Convert.ToUInt32((fi.LastWriteTimeUtc - new DateTime(1970, 1, 1)).TotalSeconds), GameCacheCheckSave.HashType.MD5, hash);
                 }
 
-                gcs.Save();
+                checkSave.Save();
                 listGameCacheFile.Clear();
             }
 
@@ -89,14 +89,14 @@ internal sealed partial class CacheDownloadWorker
                 {
                     await GameCacheListUpdater.UpdateDownloadAllCacheJsonAsync();
                     await ResourceCacheLoader.UpdateDownloadAllCacheJsonAsync();
-                    var gcs = new GameCacheCheckSave(ModuleConstants.GameCacheCheckFile);
-                    gcs.Load();
+                    var previousSave = new GameCacheCheckSave(ModuleConstants.GameCacheCheckFile);
+                    previousSave.Load();
 
-                    // gcstmp starts empty and collects only entries confirmed in this pass. Saving
-                    // it replaces the old check list, which drops records for files no longer
-                    // listed.
-                    var gcstmp = new GameCacheCheckSave(ModuleConstants.GameCacheCheckFile);
-                    gcstmp.New();
+                    // currentSave starts empty and collects only entries confirmed in this pass.
+                    // Saving it replaces the old check list, which drops records for files no
+                    // longer listed.
+                    var currentSave = new GameCacheCheckSave(ModuleConstants.GameCacheCheckFile);
+                    currentSave.New();
                     if (ModuleStaticData.GetGameCacheList().Count > 0)
                     {
                         lock (SyncLock)
@@ -125,10 +125,10 @@ internal sealed partial class CacheDownloadWorker
                                 var saveUriPath = Path.Combine(ModuleConstants._localDataRoot, Tools.FormatLocalPath(ResourceCacheLoader.TrimParam(task.Md5), true));
                                 // A stored record that matches the expected size and ETag skips
                                 // the file read and hash.
-                                if (gcs.Check(saveUriPath, task.Index, 0, GameCacheCheckSave.HashType.MD5, task.ETag))
+                                if (previousSave.Check(saveUriPath, task.Index, 0, GameCacheCheckSave.HashType.MD5, task.ETag))
                                 {
                                     nAmount++;
-                                    gcstmp.Set(saveUriPath, task.Index, task.Size, GameCacheCheckSave.HashType.MD5, task.ETag);
+                                    currentSave.Set(saveUriPath, task.Index, task.Size, GameCacheCheckSave.HashType.MD5, task.ETag);
                                     continue;
                                 }
 
@@ -185,7 +185,7 @@ internal sealed partial class CacheDownloadWorker
                                     if (exist)
                                     {
                                         nAmount++;
-                                        gcstmp.Set(savePath, (int)file.Length, Convert.ToUInt32((file.LastWriteTimeUtc - new DateTime(1970, 1, 1)).TotalSeconds), GameCacheCheckSave.HashType.MD5, task.ETag);
+                                        currentSave.Set(savePath, (int)file.Length, Convert.ToUInt32((file.LastWriteTimeUtc - new DateTime(1970, 1, 1)).TotalSeconds), GameCacheCheckSave.HashType.MD5, task.ETag);
                                     }
                                     else
                                     {
@@ -215,7 +215,7 @@ internal sealed partial class CacheDownloadWorker
                         }
 
                         // 保存校验列表
-                        gcstmp.Save();
+                        currentSave.Save();
 
                         // Per-group counts are replaced only after the whole scan succeeds, so a
                         // failed pass leaves the previous counts in place.
@@ -226,8 +226,8 @@ internal sealed partial class CacheDownloadWorker
                     }
 
                     lastAutoDownloadCacheTime = DateTime.Now;
-                    gcs = null;
-                    gcstmp = null;
+                    previousSave = null;
+                    currentSave = null;
                 }
                 catch
                 {

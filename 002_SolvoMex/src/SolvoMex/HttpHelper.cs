@@ -882,9 +882,7 @@ namespace SolvoMex
         }
         public static string CookieEncode(string str)
         {
-            string str2 = str;
-            str2 = str.Replace(";", "\n");
-            return str2;
+            return str.Replace(";", "\n");
         }
 
         //带检验证书是否被篡改的方法
