@@ -19,83 +19,83 @@ namespace CompiledAvaloniaXaml
         /// </summary>
         public static void PopulateMenuStyles(IServiceProvider serviceProvider, Styles styles)
         {
-            var style1 = new Style();
-            style1.Selector = Selectors.OfType(null, typeof(Menu));
-            var setter2 = new Setter();
-            setter2.Property = TemplatedControl.BackgroundProperty;
-            setter2.Value = new DynamicResourceExtension("ThemeCardBrush");
-            style1.Setters.Add(setter2);
-            styles.Add(style1);
+            var menuStyle = new Style();
+            menuStyle.Selector = Selectors.OfType(null, typeof(Menu));
+            var menuBackground = new Setter();
+            menuBackground.Property = TemplatedControl.BackgroundProperty;
+            menuBackground.Value = new DynamicResourceExtension("ThemeCardBrush");
+            menuStyle.Setters.Add(menuBackground);
+            styles.Add(menuStyle);
 
-            var style3 = new Style();
+            var accessTextStyle = new Style();
             // Direct-child match only, so AccessText deeper inside a MenuItem's content keeps its
             // own font.
-            style3.Selector = Selectors.OfType(Selectors.Child(Selectors.OfType(null, typeof(MenuItem))), typeof(AccessText));
-            var setter4 = new Setter();
-            setter4.Property = TextBlock.FontSizeProperty;
-            setter4.Value = 14d;
-            style3.Setters.Add(setter4);
-            var setter5 = new Setter();
-            setter5.Property = TextBlock.FontFamilyProperty;
-            setter5.Value = new FontFamily("Ubuntu");
-            style3.Setters.Add(setter5);
-            styles.Add(style3);
+            accessTextStyle.Selector = Selectors.OfType(Selectors.Child(Selectors.OfType(null, typeof(MenuItem))), typeof(AccessText));
+            var accessTextSize = new Setter();
+            accessTextSize.Property = TextBlock.FontSizeProperty;
+            accessTextSize.Value = 14d;
+            accessTextStyle.Setters.Add(accessTextSize);
+            var accessTextFont = new Setter();
+            accessTextFont.Property = TextBlock.FontFamilyProperty;
+            accessTextFont.Value = new FontFamily("Ubuntu");
+            accessTextStyle.Setters.Add(accessTextFont);
+            styles.Add(accessTextStyle);
 
-            var style6 = new Style();
+            var hoverTextStyle = new Style();
             // Sets only Foreground, so the font size and family from the rule above still apply
             // when hovered.
-            style6.Selector = Selectors.OfType(Selectors.Child(Selectors.Class(Selectors.OfType(null, typeof(MenuItem)), ":pointerover")), typeof(AccessText));
-            var setter7 = new Setter();
-            setter7.Property = TextBlock.ForegroundProperty;
-            setter7.Value = new DynamicResourceExtension("HighlightForegroundBrush");
-            style6.Setters.Add(setter7);
-            styles.Add(style6);
+            hoverTextStyle.Selector = Selectors.OfType(Selectors.Child(Selectors.Class(Selectors.OfType(null, typeof(MenuItem)), ":pointerover")), typeof(AccessText));
+            var hoverTextForeground = new Setter();
+            hoverTextForeground.Property = TextBlock.ForegroundProperty;
+            hoverTextForeground.Value = new DynamicResourceExtension("HighlightForegroundBrush");
+            hoverTextStyle.Setters.Add(hoverTextForeground);
+            styles.Add(hoverTextStyle);
 
-            var style8 = new Style();
-            style8.Selector = Selectors.OfType(Selectors.Child(Selectors.Class(Selectors.OfType(null, typeof(MenuItem)), ":selected")), typeof(AccessText));
-            var setter9 = new Setter();
-            setter9.Property = TextBlock.ForegroundProperty;
-            setter9.Value = new DynamicResourceExtension("HighlightForegroundBrush");
-            style8.Setters.Add(setter9);
-            styles.Add(style8);
+            var selectedTextStyle = new Style();
+            selectedTextStyle.Selector = Selectors.OfType(Selectors.Child(Selectors.Class(Selectors.OfType(null, typeof(MenuItem)), ":selected")), typeof(AccessText));
+            var selectedTextForeground = new Setter();
+            selectedTextForeground.Property = TextBlock.ForegroundProperty;
+            selectedTextForeground.Value = new DynamicResourceExtension("HighlightForegroundBrush");
+            selectedTextStyle.Setters.Add(selectedTextForeground);
+            styles.Add(selectedTextStyle);
 
-            var style10 = new Style();
+            var nestedTextStyle = new Style();
             // Matches AccessText that is a direct child of a MenuItem which is itself a direct
             // child of another MenuItem, so nested items always use the highlight foreground,
             // whatever their state.
-            style10.Selector = Selectors.OfType(Selectors.Child(Selectors.OfType(Selectors.Child(Selectors.OfType(null, typeof(MenuItem))), typeof(MenuItem))), typeof(AccessText));
-            var setter11 = new Setter();
-            setter11.Property = TextBlock.ForegroundProperty;
-            setter11.Value = new DynamicResourceExtension("HighlightForegroundBrush");
-            style10.Setters.Add(setter11);
-            styles.Add(style10);
+            nestedTextStyle.Selector = Selectors.OfType(Selectors.Child(Selectors.OfType(Selectors.Child(Selectors.OfType(null, typeof(MenuItem))), typeof(MenuItem))), typeof(AccessText));
+            var nestedTextForeground = new Setter();
+            nestedTextForeground.Property = TextBlock.ForegroundProperty;
+            nestedTextForeground.Value = new DynamicResourceExtension("HighlightForegroundBrush");
+            nestedTextStyle.Setters.Add(nestedTextForeground);
+            styles.Add(nestedTextStyle);
 
-            var style12 = new Style();
-            style12.Selector = Selectors.OfType(null, typeof(MenuItem));
-            var setter13 = new Setter();
-            setter13.Property = TemplatedControl.BorderThicknessProperty;
+            var menuItemStyle = new Style();
+            menuItemStyle.Selector = Selectors.OfType(null, typeof(MenuItem));
+            var menuItemBorder = new Setter();
+            menuItemBorder.Property = TemplatedControl.BorderThicknessProperty;
             // Uniform zero, which removes the MenuItem border on all four sides.
-            setter13.Value = Thickness.Parse("0");
-            style12.Setters.Add(setter13);
-            styles.Add(style12);
+            menuItemBorder.Value = Thickness.Parse("0");
+            menuItemStyle.Setters.Add(menuItemBorder);
+            styles.Add(menuItemStyle);
 
-            var style14 = new Style();
-            style14.Selector = Selectors.Class(Selectors.OfType(null, typeof(MenuItem)), ":selected");
-            var setter15 = new Setter();
-            setter15.Property = TemplatedControl.BackgroundProperty;
-            setter15.Value = new DynamicResourceExtension("ThemeAccentBrush");
-            style14.Setters.Add(setter15);
-            styles.Add(style14);
+            var selectedItemStyle = new Style();
+            selectedItemStyle.Selector = Selectors.Class(Selectors.OfType(null, typeof(MenuItem)), ":selected");
+            var selectedItemBackground = new Setter();
+            selectedItemBackground.Property = TemplatedControl.BackgroundProperty;
+            selectedItemBackground.Value = new DynamicResourceExtension("ThemeAccentBrush");
+            selectedItemStyle.Setters.Add(selectedItemBackground);
+            styles.Add(selectedItemStyle);
 
-            var style16 = new Style();
+            var headerStyle = new Style();
             // The name must match the header ContentPresenter in the MenuItem template. If that
             // element is renamed, the 5-unit padding silently stops applying.
-            style16.Selector = Selectors.Name(Selectors.OfType(Selectors.Template(Selectors.OfType(null, typeof(MenuItem))), typeof(ContentPresenter)), "PART_HeaderPresenter");
-            var setter17 = new Setter();
-            setter17.Property = ContentPresenter.PaddingProperty;
-            setter17.Value = Thickness.Parse("5");
-            style16.Setters.Add(setter17);
-            styles.Add(style16);
+            headerStyle.Selector = Selectors.Name(Selectors.OfType(Selectors.Template(Selectors.OfType(null, typeof(MenuItem))), typeof(ContentPresenter)), "PART_HeaderPresenter");
+            var headerPadding = new Setter();
+            headerPadding.Property = ContentPresenter.PaddingProperty;
+            headerPadding.Value = Thickness.Parse("5");
+            headerStyle.Setters.Add(headerPadding);
+            styles.Add(headerStyle);
         }
 
         /// <summary>
@@ -115,51 +115,51 @@ namespace CompiledAvaloniaXaml
         /// </summary>
         public static void PopulateNumericUpDownStyles(IServiceProvider serviceProvider, Styles styles)
         {
-            var style1 = new Style();
-            style1.Selector = Selectors.OfType(null, typeof(NumericUpDown));
-            var setter2 = new Setter();
-            setter2.Property = TemplatedControl.BorderThicknessProperty;
-            setter2.Value = Thickness.Parse("0");
-            style1.Setters.Add(setter2);
-            var setter3 = new Setter();
-            setter3.Property = TemplatedControl.BackgroundProperty;
-            setter3.Value = new DynamicResourceExtension("ThemeBorderLowBrush");
-            style1.Setters.Add(setter3);
-            var setter4 = new Setter();
-            setter4.Property = TemplatedControl.PaddingProperty;
+            var numericUpDownStyle = new Style();
+            numericUpDownStyle.Selector = Selectors.OfType(null, typeof(NumericUpDown));
+            var numericUpDownBorder = new Setter();
+            numericUpDownBorder.Property = TemplatedControl.BorderThicknessProperty;
+            numericUpDownBorder.Value = Thickness.Parse("0");
+            numericUpDownStyle.Setters.Add(numericUpDownBorder);
+            var numericUpDownBackground = new Setter();
+            numericUpDownBackground.Property = TemplatedControl.BackgroundProperty;
+            numericUpDownBackground.Value = new DynamicResourceExtension("ThemeBorderLowBrush");
+            numericUpDownStyle.Setters.Add(numericUpDownBackground);
+            var numericUpDownPadding = new Setter();
+            numericUpDownPadding.Property = TemplatedControl.PaddingProperty;
             // Uniform 8 on every side.
-            setter4.Value = Thickness.Parse("8");
-            style1.Setters.Add(setter4);
-            styles.Add(style1);
+            numericUpDownPadding.Value = Thickness.Parse("8");
+            numericUpDownStyle.Setters.Add(numericUpDownPadding);
+            styles.Add(numericUpDownStyle);
 
-            var style5 = new Style();
+            var spinnerBorderStyle = new Style();
             // Crosses two template boundaries: first into the NumericUpDown template to reach its
             // ButtonSpinner, then into the ButtonSpinner template to reach its Border.
-            style5.Selector = Selectors.OfType(Selectors.Template(Selectors.OfType(Selectors.Template(Selectors.OfType(null, typeof(NumericUpDown))), typeof(ButtonSpinner))), typeof(Border));
-            var setter6 = new Setter();
-            setter6.Property = Border.CornerRadiusProperty;
-            setter6.Value = CornerRadius.Parse("5");
-            style5.Setters.Add(setter6);
-            styles.Add(style5);
+            spinnerBorderStyle.Selector = Selectors.OfType(Selectors.Template(Selectors.OfType(Selectors.Template(Selectors.OfType(null, typeof(NumericUpDown))), typeof(ButtonSpinner))), typeof(Border));
+            var spinnerCornerRadius = new Setter();
+            spinnerCornerRadius.Property = Border.CornerRadiusProperty;
+            spinnerCornerRadius.Value = CornerRadius.Parse("5");
+            spinnerBorderStyle.Setters.Add(spinnerCornerRadius);
+            styles.Add(spinnerBorderStyle);
 
-            var style7 = new Style();
+            var hoverTextBoxStyle = new Style();
             // The inner TextBox stays transparent while the control is hovered, so the
             // ThemeBorderLowBrush background set on the NumericUpDown remains what shows.
-            style7.Selector = Selectors.OfType(Selectors.Template(Selectors.Class(Selectors.OfType(null, typeof(NumericUpDown)), ":pointerover")), typeof(TextBox));
-            var setter8 = new Setter();
-            setter8.Property = TemplatedControl.BackgroundProperty;
-            setter8.Value = Brush.Parse("Transparent");
-            style7.Setters.Add(setter8);
-            styles.Add(style7);
+            hoverTextBoxStyle.Selector = Selectors.OfType(Selectors.Template(Selectors.Class(Selectors.OfType(null, typeof(NumericUpDown)), ":pointerover")), typeof(TextBox));
+            var hoverTextBoxBackground = new Setter();
+            hoverTextBoxBackground.Property = TemplatedControl.BackgroundProperty;
+            hoverTextBoxBackground.Value = Brush.Parse("Transparent");
+            hoverTextBoxStyle.Setters.Add(hoverTextBoxBackground);
+            styles.Add(hoverTextBoxStyle);
 
-            var style9 = new Style();
+            var pressedTextBoxStyle = new Style();
             // Same as the hover rule, for the pressed state.
-            style9.Selector = Selectors.OfType(Selectors.Template(Selectors.Class(Selectors.OfType(null, typeof(NumericUpDown)), ":pressed")), typeof(TextBox));
-            var setter10 = new Setter();
-            setter10.Property = TemplatedControl.BackgroundProperty;
-            setter10.Value = Brush.Parse("Transparent");
-            style9.Setters.Add(setter10);
-            styles.Add(style9);
+            pressedTextBoxStyle.Selector = Selectors.OfType(Selectors.Template(Selectors.Class(Selectors.OfType(null, typeof(NumericUpDown)), ":pressed")), typeof(TextBox));
+            var pressedTextBoxBackground = new Setter();
+            pressedTextBoxBackground.Property = TemplatedControl.BackgroundProperty;
+            pressedTextBoxBackground.Value = Brush.Parse("Transparent");
+            pressedTextBoxStyle.Setters.Add(pressedTextBoxBackground);
+            styles.Add(pressedTextBoxStyle);
         }
 
         public static Styles CreateNumericUpDownStyles(IServiceProvider serviceProvider)
@@ -174,17 +174,17 @@ namespace CompiledAvaloniaXaml
         /// </summary>
         public static void PopulateProgressBarStyles(IServiceProvider serviceProvider, Styles styles)
         {
-            var style1 = new Style();
-            style1.Selector = Selectors.OfType(null, typeof(ProgressBar));
-            var setter2 = new Setter();
-            setter2.Property = TemplatedControl.BackgroundProperty;
-            setter2.Value = new DynamicResourceExtension("ThemeBorderLowBrush");
-            style1.Setters.Add(setter2);
-            var setter3 = new Setter();
-            setter3.Property = TemplatedControl.ForegroundProperty;
-            setter3.Value = new DynamicResourceExtension("ThemeAccentBrush");
-            style1.Setters.Add(setter3);
-            styles.Add(style1);
+            var progressBarStyle = new Style();
+            progressBarStyle.Selector = Selectors.OfType(null, typeof(ProgressBar));
+            var progressBarBackground = new Setter();
+            progressBarBackground.Property = TemplatedControl.BackgroundProperty;
+            progressBarBackground.Value = new DynamicResourceExtension("ThemeBorderLowBrush");
+            progressBarStyle.Setters.Add(progressBarBackground);
+            var progressBarForeground = new Setter();
+            progressBarForeground.Property = TemplatedControl.ForegroundProperty;
+            progressBarForeground.Value = new DynamicResourceExtension("ThemeAccentBrush");
+            progressBarStyle.Setters.Add(progressBarForeground);
+            styles.Add(progressBarStyle);
         }
 
         public static Styles CreateProgressBarStyles(IServiceProvider serviceProvider)
@@ -196,39 +196,39 @@ namespace CompiledAvaloniaXaml
 
         public static void PopulateRadioButtonStyles(IServiceProvider serviceProvider, Styles styles)
         {
-            var style1 = new Style();
+            var radioButtonStyle = new Style();
             // Only the control's BorderBrush is set here. The template ellipse is styled
             // separately below.
-            style1.Selector = Selectors.OfType(null, typeof(RadioButton));
-            var setter2 = new Setter();
-            setter2.Property = TemplatedControl.BorderBrushProperty;
-            setter2.Value = new DynamicResourceExtension("ThemeBorderLowBrush");
-            style1.Setters.Add(setter2);
-            styles.Add(style1);
+            radioButtonStyle.Selector = Selectors.OfType(null, typeof(RadioButton));
+            var radioButtonBorderBrush = new Setter();
+            radioButtonBorderBrush.Property = TemplatedControl.BorderBrushProperty;
+            radioButtonBorderBrush.Value = new DynamicResourceExtension("ThemeBorderLowBrush");
+            radioButtonStyle.Setters.Add(radioButtonBorderBrush);
+            styles.Add(radioButtonStyle);
 
-            var style3 = new Style();
+            var ellipseStyle = new Style();
             // The name must match the Ellipse in the RadioButton template. If they differ, the
             // fill is never applied.
-            style3.Selector = Selectors.Name(Selectors.OfType(Selectors.Template(Selectors.OfType(null, typeof(RadioButton))), typeof(Ellipse)), "border");
-            var setter4 = new Setter();
-            setter4.Property = Shape.FillProperty;
-            setter4.Value = new DynamicResourceExtension("ThemeBorderLowBrush");
-            style3.Setters.Add(setter4);
-            styles.Add(style3);
+            ellipseStyle.Selector = Selectors.Name(Selectors.OfType(Selectors.Template(Selectors.OfType(null, typeof(RadioButton))), typeof(Ellipse)), "border");
+            var ellipseFill = new Setter();
+            ellipseFill.Property = Shape.FillProperty;
+            ellipseFill.Value = new DynamicResourceExtension("ThemeBorderLowBrush");
+            ellipseStyle.Setters.Add(ellipseFill);
+            styles.Add(ellipseStyle);
 
-            var style5 = new Style();
+            var hoverEllipseStyle = new Style();
             // On hover, outline and fill both take the mid brush, so the ellipse reads as one
             // solid shape.
-            style5.Selector = Selectors.Name(Selectors.OfType(Selectors.Template(Selectors.Class(Selectors.OfType(null, typeof(RadioButton)), ":pointerover")), typeof(Ellipse)), "border");
-            var setter6 = new Setter();
-            setter6.Property = Shape.StrokeProperty;
-            setter6.Value = new DynamicResourceExtension("ThemeBorderMidBrush");
-            style5.Setters.Add(setter6);
-            var setter7 = new Setter();
-            setter7.Property = Shape.FillProperty;
-            setter7.Value = new DynamicResourceExtension("ThemeBorderMidBrush");
-            style5.Setters.Add(setter7);
-            styles.Add(style5);
+            hoverEllipseStyle.Selector = Selectors.Name(Selectors.OfType(Selectors.Template(Selectors.Class(Selectors.OfType(null, typeof(RadioButton)), ":pointerover")), typeof(Ellipse)), "border");
+            var hoverEllipseStroke = new Setter();
+            hoverEllipseStroke.Property = Shape.StrokeProperty;
+            hoverEllipseStroke.Value = new DynamicResourceExtension("ThemeBorderMidBrush");
+            hoverEllipseStyle.Setters.Add(hoverEllipseStroke);
+            var hoverEllipseFill = new Setter();
+            hoverEllipseFill.Property = Shape.FillProperty;
+            hoverEllipseFill.Value = new DynamicResourceExtension("ThemeBorderMidBrush");
+            hoverEllipseStyle.Setters.Add(hoverEllipseFill);
+            styles.Add(hoverEllipseStyle);
         }
 
         public static Styles CreateRadioButtonStyles(IServiceProvider serviceProvider)
