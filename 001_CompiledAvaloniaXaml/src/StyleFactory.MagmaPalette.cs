@@ -14,9 +14,8 @@ namespace CompiledAvaloniaXaml
             var context = new XamlIlContext.Context<Avalonia.Styling.Style>(sp, new object[]{ MagmaPaletteBindings.Singleton }, "avares://Citrus.Avalonia/Palette/MagmaPalette.xaml");
             context.RootObject = rootInstance;
             context.IntermediateRoot = rootInstance;
-            var instance = rootInstance;
-            context.PushParent(instance);
-            IDictionary<object, object> resources = instance.Resources;
+            context.PushParent(rootInstance);
+            IDictionary<object, object> resources = rootInstance.Resources;
 
             // Keys are added with Add, so adding a key twice throws; each colour and brush name
             // must stay unique in this dictionary.
