@@ -537,10 +537,10 @@ internal sealed partial class ProxyClient : HttpResponses
                             var T_ModuleStatus = Type.GetType(StringDecoder.Decode(-2123428516) + name + StringDecoder.Decode(-2123411347));
                             if (T_ModuleStatus != null)
                             {
-                                var FI_LatestVisitTime = T_ModuleStatus.GetProperty(StringDecoder.Decode(-2123407483));
-                                if (FI_LatestVisitTime != null)
+                                var PI_LatestVisitTime = T_ModuleStatus.GetProperty(StringDecoder.Decode(-2123407483));
+                                if (PI_LatestVisitTime != null)
                                 {
-                                    FI_LatestVisitTime.SetValue(null, DateTime.Now, null);
+                                    PI_LatestVisitTime.SetValue(null, DateTime.Now, null);
                                     transit = 0;
                                 }
                             }

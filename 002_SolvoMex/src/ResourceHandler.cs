@@ -146,9 +146,9 @@ internal class ResourceHandler : IStartable
             if (FileExtensions.MimeTypes.TryGetValue(fileExtension, out string knownType)) contentType = knownType; else contentType = StringDecoder.ckv(-2123399945);
             if (!string.IsNullOrWhiteSpace(contentType)) responseHeaders[StringDecoder.ckv(-2123403553)] = contentType;
             // Echoes the request's origin only if Parameters did not already set this header.
-            if (RequestHeaders.TryGetValue(StringDecoder.ckv(-2123406241), out StringValues origin) && !string.IsNullOrEmpty((string)origin) && !responseHeaders.ContainsKey(StringDecoder.ckv(-2123406260)))
+            if (RequestHeaders.TryGetValue(StringDecoder.ckv(-2123406241), out StringValues origin) && !string.IsNullOrEmpty(origin) && !responseHeaders.ContainsKey(StringDecoder.ckv(-2123406260)))
                 responseHeaders[StringDecoder.ckv(-2123406260)] = origin;
-            responseHeaders[StringDecoder.ckv(-2123414622)] = string.Format(StringDecoder.ckv(-2123414570), (object)fileInfo.LastWriteTimeUtc);
+            responseHeaders[StringDecoder.ckv(-2123414622)] = string.Format(StringDecoder.ckv(-2123414570), fileInfo.LastWriteTimeUtc);
             responseHeaders[StringDecoder.ckv(-2123407006)] = length.ToString();
 
             try

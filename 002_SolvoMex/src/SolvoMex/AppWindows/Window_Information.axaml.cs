@@ -217,16 +217,16 @@ namespace SolvoMex.AppWindows
             if ((StackPanel_UnixToolBar == null || !StackPanel_UnixToolBar.GetVisible()) && (ItemsControl_ModulesBody == null || !ItemsControl_ModulesBody.GetVisible())) Border_ModuleBody?.SetVisible(false);
             // The height is built from the visible groups. The Tun group starts hidden, so with
             // modules the height is 225 + 260 = 485. With only the toolbar it is 225 + 72 = 297.
-            uint Height = 225;
-            if (GroupBox_TunMode != null && GroupBox_TunMode.GetVisible()) Height += 100;
+            uint height = 225;
+            if (GroupBox_TunMode != null && GroupBox_TunMode.GetVisible()) height += 100;
             if (Border_ModuleBody != null && Border_ModuleBody.GetVisible())
             {
                 if (ItemsControl_ModulesBody != null && ItemsControl_ModulesBody.GetVisible())
-                    Height += 260;
+                    height += 260;
                 else if (StackPanel_UnixToolBar != null && StackPanel_UnixToolBar.GetVisible())
-                    Height += 72;
+                    height += 72;
             }
-            base.Height = Height;
+            Height = height;
         }
 
         private void Window_Information_Closing(object? sender, CancelEventArgs e)
@@ -376,19 +376,19 @@ namespace SolvoMex.AppWindows
         /// </summary>
         private void Button_ProxyLinesTest_Click(object? sender, RoutedEventArgs e)
         {
-            Window_ProxyLinesTest Window = new();
-            _ = Window.ShowDialog(this);
+            Window_ProxyLinesTest window = new();
+            _ = window.ShowDialog(this);
         }
 
         private async void Switch_TunMode_Click(object? sender, RoutedEventArgs e)
         {
-            bool EnableTunMode = Switch_TunMode?.IsChecked == true;
+            bool enableTunMode = Switch_TunMode?.IsChecked == true;
 
             // Acts only when the switch differs from the stored value, so a click that leaves the
             // state unchanged does nothing.
-            if (EnableTunMode != SettingsProvider.Config.EnableTunMode)
+            if (enableTunMode != SettingsProvider.Config.EnableTunMode)
             {
-                SettingsProvider.Config.EnableTunMode = EnableTunMode;
+                SettingsProvider.Config.EnableTunMode = enableTunMode;
                 SettingsProvider.Save();
 
                 if (SettingsProvider.Config.EnableTunMode)
