@@ -12,12 +12,12 @@ using SolvoMex.Global;
 /// </summary>
 internal static class CertificateFactory
 {
-    public static string RootPath => Path.Combine(Predefine.dat, "RootCA.pfx");
+    public static string RootPath => Path.Combine(Predefine.DataDirectory, "RootCA.pfx");
 
     /// <summary>
     /// A root the user supplies in place of the program's own.
     /// </summary>
-    public static string CustomRootPath => Path.Combine(Predefine.dat, "CustomRootCA.pfx");
+    public static string CustomRootPath => Path.Combine(Predefine.DataDirectory, "CustomRootCA.pfx");
 
     public static bool IsCustomCert { get; private set; }
 
@@ -50,7 +50,7 @@ internal static class CertificateFactory
                     request.CertificateExtensions.Add(new X509SubjectKeyIdentifierExtension(request.PublicKey, false));
                     using var created = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(10));
                     var pfx = created.Export(X509ContentType.Pkcs12);
-                    Directory.CreateDirectory(Predefine.dat);
+                    Directory.CreateDirectory(Predefine.DataDirectory);
                     File.WriteAllBytes(RootPath, pfx);
                     root = X509CertificateLoader.LoadPkcs12(pfx, null, X509KeyStorageFlags.Exportable);
                 }

@@ -12,7 +12,7 @@ using SolvoMex.Global;
 /// </summary>
 internal static class ModuleConfigRegistry
 {
-    public static string GetConfigPath(string moduleNamespace) => Path.Combine(Predefine.dat, "Modules", moduleNamespace + ".json");
+    public static string GetConfigPath(string moduleNamespace) => Path.Combine(Predefine.DataDirectory, "Modules", moduleNamespace + ".json");
 
     private static Type GetConfigType(string moduleNamespace) =>
         typeof(ModuleConfigRegistry).Assembly.GetType(moduleNamespace + ".ModuleConfig")

@@ -83,7 +83,7 @@ internal sealed partial class Program
     /// </summary>
     public static Task UnlockStaticGameFilesCacheSwap() => Task.Run(() =>
     {
-        var cache = Path.Combine(Predefine.dat, "Cache");
+        var cache = Path.Combine(Predefine.DataDirectory, "Cache");
         if (!Directory.Exists(cache)) return;
         foreach (var file in Directory.EnumerateFiles(cache, "*", SearchOption.AllDirectories))
         {

@@ -36,15 +36,15 @@ internal sealed class RuntimeState
 
     private static readonly System.Threading.Lock lastCheckLock = new System.Threading.Lock();
 
-    private static readonly LogWriter errorLog = new LogWriter(Path.Combine(Predefine.ddv, StringDecoder.ckv(-2123405514)));
+    private static readonly LogWriter errorLog = new LogWriter(Path.Combine(Predefine.LogDirectory, StringDecoder.ckv(-2123405514)));
 
     private static readonly System.Threading.Lock errorLogLock = new System.Threading.Lock();
 
-    private static readonly LogWriter networkLog = new LogWriter(Path.Combine(Predefine.ddv, StringDecoder.ckv(-2123405530)));
+    private static readonly LogWriter networkLog = new LogWriter(Path.Combine(Predefine.LogDirectory, StringDecoder.ckv(-2123405530)));
 
     private static readonly System.Threading.Lock networkLogLock = new System.Threading.Lock();
 
-    public static readonly LogWriter MainLog = new LogWriter(Path.Combine(Predefine.ddv, StringDecoder.ckv(-2123405476)));
+    public static readonly LogWriter MainLog = new LogWriter(Path.Combine(Predefine.LogDirectory, StringDecoder.ckv(-2123405476)));
 
     private static DateTime lastLogTime = default(DateTime);
 

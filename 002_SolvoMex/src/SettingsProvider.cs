@@ -12,7 +12,7 @@ using SolvoMex.StableLib.Helper;
 /// </summary>
 internal sealed class SettingsProvider
 {
-    public static string SettingsPath => Path.Combine(Predefine.dat, "Settings.json");
+    public static string SettingsPath => Path.Combine(Predefine.DataDirectory, "Settings.json");
 
     private static readonly JsonSerializerOptions JsonOptions = new() { WriteIndented = true, IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
 
@@ -85,7 +85,7 @@ internal sealed class SettingsProvider
                 throw;
             }
         }
-        Directory.CreateDirectory(Predefine.dat);
+        Directory.CreateDirectory(Predefine.DataDirectory);
         File.WriteAllText(SettingsPath, JsonSerializer.Serialize(Config, JsonOptions));
     }
 

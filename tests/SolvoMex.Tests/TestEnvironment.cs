@@ -42,7 +42,7 @@ internal static class TestEnvironment
     public static async Task<MakerServerApp> ResetAsync()
     {
         var stand = await Server;
-        if (Directory.Exists(Predefine.dat)) Directory.Delete(Predefine.dat, true);
+        if (Directory.Exists(Predefine.DataDirectory)) Directory.Delete(Predefine.DataDirectory, true);
         ForgetSettings();
         SettingsProvider.Config.ApiServer = stand.ApiBase;
         SettingsProvider.Config.LocalProxyPort = FreePort();

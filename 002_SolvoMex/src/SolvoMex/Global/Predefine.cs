@@ -9,13 +9,13 @@ namespace SolvoMex.Global;
 /// </summary>
 internal static class Predefine
 {
-    public static readonly string ddw = AppContext.BaseDirectory;
+    public static readonly string ProgramDirectory = AppContext.BaseDirectory;
 
-    public static readonly string dat = Path.Combine(ddw, "Data");
+    public static readonly string DataDirectory = Path.Combine(ProgramDirectory, "Data");
 
-    public static readonly string ddv = Path.Combine(dat, "Logs");
+    public static readonly string LogDirectory = Path.Combine(DataDirectory, "Logs");
 
-    public static readonly string Path_Log_Crash = ddv;
+    public static readonly string Path_Log_Crash = LogDirectory;
 
     public static readonly string SoftwareVersion = Assembly.GetExecutingAssembly().GetName().Version?.ToString(3) ?? "0.0.0";
 }

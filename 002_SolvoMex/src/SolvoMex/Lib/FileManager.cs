@@ -13,17 +13,17 @@ namespace SolvoMex.Lib {
         /// </summary>
         public static void ClearOldFiles() {
             List<string> files = new List<string>();
-            if (Directory.Exists(Predefine.ddw)) files.AddRange(Directory.GetFiles(Predefine.ddw, StringDecoder.ckv(-2123405026)));
+            if (Directory.Exists(Predefine.ProgramDirectory)) files.AddRange(Directory.GetFiles(Predefine.ProgramDirectory, StringDecoder.ckv(-2123405026)));
             string baseDir = AppDomain.CurrentDomain.BaseDirectory;
             // The application folder is skipped when it equals the predefined folder once trailing
             // backslashes are dropped, so no file is listed twice.
-            if (baseDir.TrimEnd('\\') != Predefine.ddw.TrimEnd('\\') && Directory.Exists(baseDir)) files.AddRange(Directory.GetFiles(baseDir, StringDecoder.ckv(-2123405026)));
+            if (baseDir.TrimEnd('\\') != Predefine.ProgramDirectory.TrimEnd('\\') && Directory.Exists(baseDir)) files.AddRange(Directory.GetFiles(baseDir, StringDecoder.ckv(-2123405026)));
             if (Directory.Exists(Lang.LanguageDirectory)) files.AddRange(Directory.GetFiles(Lang.LanguageDirectory, StringDecoder.ckv(-2123405026)));
             foreach (string file in files) {
                 try {
                     // GetFiles returns full paths, so Combine yields the file path itself and
-                    // Predefine.ddw has no effect here.
-                    File.Delete(Path.Combine(Predefine.ddw, file));
+                    // Predefine.ProgramDirectory has no effect here.
+                    File.Delete(Path.Combine(Predefine.ProgramDirectory, file));
                 } catch { }
             }
         }

@@ -14,7 +14,7 @@ internal sealed class ModuleConstants
 	/// </summary>
 	public const string SearchTags = "蔚蓝档案,碧蓝档案,BlueArchive,Blue Archive,yostar,悠星,日服";
 
-	public static string ModuleDataPath = Path.Combine(Predefine.dat, "Modules", "BlueArchive");
+	public static string ModuleDataPath = Path.Combine(Predefine.DataDirectory, "Modules", "BlueArchive");
 
 	/// <summary>
 	/// The default comparer is case-sensitive, so lookups must use these exact casings.

@@ -6,12 +6,12 @@ namespace SolvoMex.Modules.DmmAigis;
 
 internal sealed class ModuleConstants
 {
-	public static string ModuleDataPath = Path.Combine(Predefine.dat, "Modules", ModuleInfomation.ModuleID);
+	public static string ModuleDataPath = Path.Combine(Predefine.DataDirectory, "Modules", ModuleInfomation.ModuleID);
 
 	/// <summary>
 	/// The folder the static game files are cached in.
 	/// </summary>
-	public static string LocalStaticGameFilesHashSaveDataRootPath = Path.Combine(Predefine.dat, "Cache", ModuleInfomation.ModuleID);
+	public static string LocalStaticGameFilesHashSaveDataRootPath = Path.Combine(Predefine.DataDirectory, "Cache", ModuleInfomation.ModuleID);
 
 	/// <summary>
 	/// The file the cache check keeps its results in.

@@ -8,12 +8,12 @@ internal sealed class ModuleConstants
 {
 	public const string ModuleKey = "KanColle";
 
-	public static string ModuleDataPath = Path.Combine(Predefine.dat, "Modules", "KanColle");
+	public static string ModuleDataPath = Path.Combine(Predefine.DataDirectory, "Modules", "KanColle");
 
 	/// <summary>
 	/// The cache folders of the modules, each named after its module's MemoFilename.
 	/// </summary>
-	public static string CacheRoot = Path.Combine(Predefine.dat, "Cache");
+	public static string CacheRoot = Path.Combine(Predefine.DataDirectory, "Cache");
 
 	/// <summary>
 	/// The file the cache check of the default game server keeps its results in.

@@ -8,12 +8,12 @@ internal sealed class ModuleConstants
 {
 	public const string ModuleKey = "ShiroproRe";
 
-	public static string ModuleDataPath = Path.Combine(Predefine.dat, "Modules", ModuleKey);
+	public static string ModuleDataPath = Path.Combine(Predefine.DataDirectory, "Modules", ModuleKey);
 
 	/// <summary>
 	/// The folder the login data and game files are cached in.
 	/// </summary>
-	public static string UserShiroRe_LocalCache_LoginData = Path.Combine(Predefine.dat, "Cache", ModuleKey);
+	public static string UserShiroRe_LocalCache_LoginData = Path.Combine(Predefine.DataDirectory, "Cache", ModuleKey);
 
 	/// <summary>
 	/// The file the cache check keeps its results in.
