@@ -200,9 +200,7 @@ public class Window_GlobalOptions : Window
 
     private static bool CheckIsStartupAutorun()
     {
-        var IsStartupAutorun = false;
-
-        return IsStartupAutorun;
+        return false;
     }
 
     /// <summary>
