@@ -9,7 +9,7 @@ partial class LocalCacheTabPage : TabPageBase
 	{
 		// A null sender or an indeterminate (null) check state both count as off.
 		ModuleConfig.AutoDownloadCache = (sender as CheckBox)?.IsChecked == true;
-		// Marks the whole namespace of ModuleConfig as dirty, not just this one key.
+		// Writes the whole namespace of ModuleConfig, not just this one key.
 		SettingsProvider.Save(typeof(ModuleConfig).Namespace!);
 		// async void: an exception thrown while pushing to clients cannot be awaited by the
 		// caller, and the local value is already changed by then.
